@@ -1,0 +1,121 @@
+#pragma warning disable CS0108 // Member hides inherited member; missing new keyword
+
+namespace WaterLinkConnectPatcher
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Net;
+    using System.ServiceProcess;
+    using System.Security.Cryptography.X509Certificates;
+
+    class Manifest
+    {
+        public VersionBundle required { get; set; }
+        public VersionBundle recomended { get; set; }
+    }
+    class VersionBundle
+    {
+        public string version { get; set; }
+        public string file { get; set; }
+    }
+    public class WLCPatcher
+    {
+
+
+        public String downloadPath;
+        public Version versionNumber;
+        private const string updateServer = "https://updates.example/manifest.json";
+
+        public void Cleanup()
+        {
+            using (ServiceController service = new ServiceController("WaterLinkConnect"))
+            {
+                if (service.Status == ServiceControllerStatus.Running)
+                {
+                    service.Stop();
+
+                }
+
+            }
+
+            System.Diagnostics.Process[] procs = System.Diagnostics.Process.GetProcessesByName("WaterLinkConnectClient");
+            foreach (Process proc in procs)
+            {
+                proc.Kill();
+            }
+        }
+        public void ApplyUpdate(bool OptionalUpdates = false)
+        {
+            if (OptionalUpdates && File.Exists(Path.Combine(downloadPath, "recomended.exe")))
+            {
+
+                System.Diagnostics.Process.Start(Path.Combine(downloadPath, "recomended.exe"));
+            }
+            else if (File.Exists(Path.Combine(downloadPath, "required.exe")))
+            {
+
+                System.Diagnostics.Process.Start(Path.Combine(downloadPath, "required.exe"));
+            }
+        }
+   
+        public bool CheckForUpdates()
+        {
+
+            
+            var request = (HttpWebRequest)WebRequest.Create("http://localhost/wlc/about/");
+            var response = (HttpWebResponse)request.GetResponse();
+
+
+
+
+            var reader = new StreamReader(response.GetResponseStream());
+            var content = reader.ReadToEnd();
+
+            var jsDeserializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+            Dictionary<string, string> execResult = jsDeserializer.Deserialize<Dictionary<string, string>>(content);
+            reader.Close();
+            response.Close();
+            if (execResult.ContainsKey("version"))
+            {
+                versionNumber = System.Version.Parse(execResult["version"]);
+                if (!Directory.Exists(downloadPath))
+                {
+                    Directory.CreateDirectory(downloadPath);
+                }
+                else
+                {
+                    File.Delete(Path.Combine(downloadPath, "required.exe"));
+                    File.Delete(Path.Combine(downloadPath, "recomended.exe"));
+                }
+                using (StreamReader reader2 = new StreamReader(WebRequest.Create(updateServer).GetResponse().GetResponseStream()))
+                {
+
+                    Manifest Updates = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Manifest>(reader2.ReadToEnd());
+                    using (WebClient Client = new WebClient())
+                    {
+                        if (versionNumber < Version.Parse(Updates.required.version))
+                        {
+                            Client.DownloadFile(new Uri(Updates.required.file), Path.Combine(downloadPath, "required.exe"));
+                        }
+                        if (versionNumber < Version.Parse(Updates.recomended.version))
+                        {
+                            Client.DownloadFile(new Uri(Updates.recomended.file), Path.Combine(downloadPath, "recomended.exe"));
+                        }
+                    }
+                }
+                bool File1 = File.Exists(Path.Combine(downloadPath, "required.exe"));
+                bool File2 = File.Exists(Path.Combine(downloadPath, "recomended.exe"));
+                return File1 | File2;
+            }
+            else
+            {
+                return false;
+            }
+
+
+        }
+
+    }
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.ServiceProcess;
+using System.Threading;
+
+namespace WLCBootstrapper
+{
+    /// <summary>
+    /// Post-install steps run in a fixed order: drivers, service, database, update task, optional
+    /// updater launch. Each step sits in its own try with an empty catch, so a failure in one never
+    /// stops the later ones.
+    /// </summary>
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            try
+            {
+                // Passing "-drivers" skips all three driver installers; every other step has its
+                // own switch of the same form.
+                if (!args.Contains("-drivers"))
+                {
+                    var os = Environment.OSVersion;
+                    Process process = new Process();
+                    process.StartInfo.Arguments = "/SW /SE";
+
+                    // Version 6.0 selects the Vista driver folder; every other version, including
+                    // later ones, uses the XP-Win7 folder.
+                    if((os.Version.Major == 6 && os.Version.Minor == 0))
+                    {
+                        process.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
+                        process.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
+                    }
+                    else
+                    {
+                        process.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\XP-Win7\\Driver";
+                        process.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\XP-Win7\\Driver";
+                    }
+                    
+                    // The installer is chosen by the bitness of the OS, not of this process, so a
+                    // 32-bit build on 64-bit Windows still runs Install64.exe.
+                    if(Environment.Is64BitOperatingSystem)
+                        process.StartInfo.FileName += "\\Install64.exe";
+                    else
+                        process.StartInfo.FileName += "\\Install86.exe";
+
+                    process.Start();
+                    // Each installer is waited on before the next one starts, so the installers
+                    // never run concurrently.
+                    process.WaitForExit();
+
+                    Process process1 = new Process();
+                    process1.StartInfo.Arguments = "/SW /SE";
+
+                    if ((os.Version.Major == 6 && os.Version.Minor == 0))
+                    {
+                        process1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
+                        process1.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
+                    }
+                    else
+                    {
+                        process1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\XP-Win7\\Driver";
+                        process1.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\XP-Win7\\Driver";
+                    }
+
+                    if (Environment.Is64BitOperatingSystem)
+                        process1.StartInfo.FileName += "\\Install64.exe";
+                    else
+                        process1.StartInfo.FileName += "\\Install86.exe";
+
+                    process1.Start();
+                    process1.WaitForExit();
+
+                    // This driver has a single folder for all Windows versions; only the bitness
+                    // choice applies.
+                    Process process2 = new Process();
+                    process2.StartInfo.Arguments = "/SW /SE";
+                    process2.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\Smart3BT\\Driver";
+                    process2.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\Smart3BT\\Driver";
+
+                    if (Environment.Is64BitOperatingSystem)
+                        process2.StartInfo.FileName += "\\Install64.exe";
+                    else
+                        process2.StartInfo.FileName += "\\Install86.exe";
+
+                    process2.Start();
+                    process2.WaitForExit();
+                    
+
+                }
+            }
+            catch { }
+
+            try
+            {
+                if (!args.Contains("-service"))
+                {
+                    using (Process process = new Process())
+                    {
+                        // The failure actions are set before the service is started. With reset= 0
+                        // and three restart actions 6000 ms apart, the service is restarted about
+                        // 6 seconds after each crash.
+                        process.StartInfo = new ProcessStartInfo("cmd.exe", "/C sc failure \"WaterLinkConnect\" reset= 0 actions= restart/6000/restart/6000/restart/6000");
+                        process.Start();
+                        process.WaitForExit();
+                    }
+
+                    using (ServiceController sc = new ServiceController("WaterLinkConnect"))
+                    {
+                        // A stopped service is started; a running one is restarted, so it always
+                        // ends up running this install's files.
+                        if (sc.Status != ServiceControllerStatus.Running)
+                        {
+                            sc.Start();
+                        }
+                        else
+                        {
+                            sc.Stop();
+                            // Stop() does not wait for the Stopped state; the 5 second pause gives
+                            // the service time to stop before Start(). If it is still stopping,
+                            // Start() throws and the empty catch swallows it.
+                            Thread.Sleep(5000);
+                            sc.Start();
+                        }
+                    }
+                }                
+            }
+            catch { }
+
+            try
+            {
+
+                if (!args.Contains("-database"))
+                {
+                    string dbDirectory = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+                    string dbFile = System.IO.Path.Combine(dbDirectory, "WLCDB.sqlite");
+
+                    // An existing database file is never touched, so running this again keeps
+                    // existing data.
+                    if (!System.IO.File.Exists(dbFile))
+                    {
+                        if (!System.IO.Directory.Exists(dbDirectory))
+                        {
+                            System.IO.Directory.CreateDirectory(dbDirectory);
+                        }
+
+                        WaterLinkConnectClient.data.WLCDatabaseControler dbc = new WaterLinkConnectClient.data.WLCDatabaseControler(@"\data\WLCDB.sqlite");
+                        dbc.CreateDatabse(dbFile);
+                    }
+                }
+            }
+            catch { }
+
+            try
+            {
+                if (!args.Contains("-patcher"))
+                {
+                    try
+                    {
+                        Process process = new Process();
+                        process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                        process.StartInfo.FileName = "schtasks.exe";
+                        // The quoted /TR value lets the patcher path contain spaces. /SC HOURLY
+                        // /MO 6 means every 6 hours.
+                        process.StartInfo.Arguments = string.Format("/Create /SC HOURLY /MO 6 /TN WaterLinkConnectUpdate /RL HIGHEST /TR \"\\\"{0}\\\"\"", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WLCPatcherUI.exe"));
+                        // This process is not waited on, so the /Change below may run before the
+                        // task exists.
+                        process.Start();
+
+                    }
+                    catch { }
+
+                    try
+                    {
+
+                        Process process = new Process();
+                        process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                        process.StartInfo.Verb = "runas";
+                        process.StartInfo.FileName = "schtasks.exe";
+                        // /RI 360 is a repetition interval in minutes: 360 / 60 = 6 hours, the
+                        // same spacing as /MO 6 above.
+                        process.StartInfo.Arguments = string.Format("/Change /RI 360 /TN WaterLinkConnectUpdate"); // 360 = 6 stundait
+                        process.Start();
+                    }
+                    catch { }
+                }
+            }
+            catch { }
+
+            try
+            {
+                // Unlike the other switches, "+checkupdate" turns a step on; without it the
+                // updater is not started.
+                if(args.Contains("+checkupdate"))
+                {
+                    Process process = new Process();
+                    process.StartInfo.FileName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WLCPatcherUI.exe");
+                    process.Start();
+                }
+            }
+            catch { }
+        }
+    }
+}
