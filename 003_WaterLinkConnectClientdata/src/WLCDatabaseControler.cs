@@ -88,6 +88,12 @@ namespace WaterLinkConnectClient.data
                     command.ExecuteNonQuery();
                 }
 
+                string createLocationTable = "CREATE TABLE 'Location' ('name' TEXT NOT NULL, PRIMARY KEY(name));";
+                using (SQLiteCommand command = new SQLiteCommand(createLocationTable, conn))
+                {
+                    command.ExecuteNonQuery();
+                }
+
                 conn.Close();
             }
 
