@@ -4,10 +4,8 @@ using System.Threading.Tasks;
 using WaterLinkConnectServer.DeviceAPI;
 using WLCTypes.Server.V2;
 using WLCTypes.Server;
-using DynamicLua;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
-using IODynamic;
 using static WaterLinkConnectServer.DeviceAPI.AllaTecMeter;
 using AllaTec.UniversalTestFactorCodes;
 using System.Diagnostics;
@@ -572,6 +570,35 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                 TestResults = Results,
                 Errors = Errors
             };
+        }
+
+        /// <summary>
+        /// The meter runs its tests by itself and offers no water test, calibration, motor or
+        /// scan calls: its option lists stay empty and those calls are refused.
+        /// </summary>
+        public override WaterTestOptions GetWaterTestOptions(string Market)
+        {
+            return new WaterTestOptions() { SampleTypes = new List<APIOption>(), ReagentTypes = new List<APIOption>() };
+        }
+
+        public override WLCTypes.Server.V2.APIActionResponseV2 DoWaterTest(int Sample, int Reagent)
+        {
+            throw new NotSupportedException("Feature not supported");
+        }
+
+        public override WLCTypes.Server.V2.APIActionResponseV2 CalibrateDevice()
+        {
+            throw new NotSupportedException("Feature not supported");
+        }
+
+        public override void SetMotorSpeed(int rpm)
+        {
+            throw new NotSupportedException("Feature not supported");
+        }
+
+        public override MesurmentGrid Mesure()
+        {
+            throw new NotSupportedException("Feature not supported");
         }
 
         /// <summary>

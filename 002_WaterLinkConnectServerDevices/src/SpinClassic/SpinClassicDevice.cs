@@ -862,6 +862,14 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
         }
 
         /// <summary>
+        /// The meter offers no calibration (its calibrate options stay empty).
+        /// </summary>
+        public override APIActionResponseV2 CalibrateDevice()
+        {
+            throw new NotSupportedException("Feature not supported");
+        }
+
+        /// <summary>
         /// Allows at most one speed change every 2 seconds and blocks, polling every 500 ms, until
         /// that much time has passed. The first call never waits, because lastSpeedChange starts at
         /// DateTime.MinValue.

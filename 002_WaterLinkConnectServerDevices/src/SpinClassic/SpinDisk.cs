@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WaterLinkConnectServer.DeviceAPI;
-using LaMotte.UniversalTestFactorCodes;
+using AllaTec.UniversalTestFactorCodes;
 
 namespace WaterLinkConnectServer.Devices.SpinClassic
 {

@@ -1,4 +1,4 @@
-using LaMotte.UniversalTestFactorCodes;
+using AllaTec.UniversalTestFactorCodes;
 using WaterLinkConnectServer.DeviceAPI;
 
 namespace WaterLinkConnectServer.Devices.SpinClassic

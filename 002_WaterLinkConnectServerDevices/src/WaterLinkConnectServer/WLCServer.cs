@@ -16,7 +16,6 @@ using WaterLinkConnectServer.DeviceAPI;
 using WaterLinkConnectServer.ServiceAPI;
 using WLCTypes.Server;
 using WLCTypes.Server.V2;
-using WLCTypes.USB;
 using Microsoft.Win32;
 using System.Text.RegularExpressions;
 

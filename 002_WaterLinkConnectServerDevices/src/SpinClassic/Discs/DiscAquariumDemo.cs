@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using WaterLinkConnectServer.Devices.SpinClassic;
-using WaterLinkConnectServer.Util;
 
 namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 {

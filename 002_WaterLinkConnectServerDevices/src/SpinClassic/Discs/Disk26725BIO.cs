@@ -1,5 +1,4 @@
-using LaMotte.TestAnalysis;
-using LaMotte.UniversalTestFactorCodes;
+using AllaTec.UniversalTestFactorCodes;
 using System.Collections.Generic;
 using WaterLinkConnectServer.DeviceAPI;
 

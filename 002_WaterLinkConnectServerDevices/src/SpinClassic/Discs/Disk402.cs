@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LaMotte.UniversalTestFactorCodes;
+using AllaTec.UniversalTestFactorCodes;
 using WaterLinkConnectServer.DeviceAPI;
 
 namespace WaterLinkConnectServer.Devices.SpinClassic.Discs

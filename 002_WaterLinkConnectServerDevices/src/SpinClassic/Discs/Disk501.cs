@@ -1,4 +1,4 @@
-using LaMotte.UniversalTestFactorCodes;
+using AllaTec.UniversalTestFactorCodes;
 using System.Collections.Generic;
 using WaterLinkConnectServer.DeviceAPI;
 

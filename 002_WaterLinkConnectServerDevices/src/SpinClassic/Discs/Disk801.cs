@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LaMotte.UniversalTestFactorCodes;
+using AllaTec.UniversalTestFactorCodes;
 using WaterLinkConnectServer.DeviceAPI;
 
 namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
