@@ -66,26 +66,16 @@ namespace WLCTypes.Server.V2
         public string AvailFirmwareString
         {
             get { return VersionString(AvailFirmware); }
-            set { AvailFirmware = VersionNumber(value); }
         }
 
         public string CurrentFirmwareString
         {
             get { return VersionString(CurrentFirmware); }
-            set { CurrentFirmware = VersionNumber(value); }
         }
 
         private static string VersionString(int number)
         {
             return string.Format("{0}.{1}", number >> 8, number & 0xFF);
-        }
-
-        private static int VersionNumber(string text)
-        {
-            if (string.IsNullOrEmpty(text))
-                return 0;
-            Version v = Version.Parse(text);
-            return (v.Major << 8) | v.Minor;
         }
 
         public MeterState ToV1()
