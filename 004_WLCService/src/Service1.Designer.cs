@@ -169,7 +169,7 @@ namespace WLCService
         private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
-            this.ServiceName = "Service1";
+            this.ServiceName = "WaterLinkConnect";
         }
 
         #endregion

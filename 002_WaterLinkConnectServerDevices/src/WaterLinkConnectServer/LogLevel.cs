@@ -10,6 +10,7 @@ namespace WaterLinkConnectServer
         Debug = 1,
         Warning = 2,
         Monitor = 3,
-        Error = 4
+        Error = 4,
+        INF = Monitor, DBG = Debug, ERR = Error
     }
 }
