@@ -106,7 +106,7 @@ static void make_meter(void)
     }
     {   /* disc 201 (2), bromine: 09:30:00 on a 24-hour clock */
         uint8_t t[] = { 3, 7 }, d[] = { 2, 0 };
-        float v[] = { 4.125f, 251.4f };
+        float v[] = { 4.128f, 251.4f };
         store_test(1, t, d, v, 2, (TTestTime){ 26, 3, 15, 9, 30, 0, 0, 1 }, 2, 2);
     }
     {   /* disc 101, chlorine: 11:58:02 am on a 12-hour clock */
