@@ -20,7 +20,7 @@
 #endif
 typedef void (ST_CALL *st_callback)(int cbCode, int cbVal);
 
-typedef struct { uint8_t TestType, Decimals; float Value; } TTestResult;
+typedef struct __attribute__((packed)) { uint8_t TestType, Decimals; float Value; } TTestResult;
 typedef struct { uint8_t year, month, day, hr, min, sec, pm, b24; } TTestTime;
 typedef struct __attribute__((packed)) {
     uint32_t startsig;

@@ -6,6 +6,7 @@ namespace WaterLinkConnectServer.Devices.SpinTouch
     /// <summary>
     /// One byte each for type and decimals, then a 4-byte float.
     /// </summary>
+    [StructLayout (LayoutKind.Sequential, Pack = 1)]
     public struct TTestResult
     {
         [MarshalAs (UnmanagedType.U1)]
