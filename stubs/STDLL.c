@@ -20,6 +20,7 @@
 #endif
 typedef void (ST_CALL *st_callback)(int cbCode, int cbVal);
 
+/* TTestResult keeps its natural 8-byte layout inside the packed record, as the driver reads it. */
 typedef struct { uint8_t TestType, Decimals; float Value; } TTestResult;
 typedef struct { uint8_t year, month, day, hr, min, sec, pm, b24; } TTestTime;
 typedef struct __attribute__((packed)) {

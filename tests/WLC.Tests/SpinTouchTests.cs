@@ -30,9 +30,11 @@ namespace WLC.Tests
         [Fact]
         public void GetLogTurnsStoredTestsIntoResults()
         {
-            var meter = new SpinTouchDevice(IntPtr.Zero);
-
-            List<TestResult> results = meter.GetLog().TestResults;
+            List<TestResult> results;
+            using (var meter = new SpinTouchDevice(IntPtr.Zero))
+            {
+                results = meter.GetLog().TestResults;
+            }
 
             // The meter holds three tests with three, two and one valid results.
             Assert.Equal(6, results.Count);
@@ -49,7 +51,7 @@ namespace WLC.Tests
         [Fact]
         public void UpdateGoesThroughUpdatingBackToReady()
         {
-            var meter = new SpinTouchDevice(IntPtr.Zero);
+            using var meter = new SpinTouchDevice(IntPtr.Zero);
             Assert.Equal(MeterStatus.RequiresUpdate, meter.Ping().Status);
             var seen = new HashSet<MeterStatus>();
 
