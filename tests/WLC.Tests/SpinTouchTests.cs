@@ -10,14 +10,15 @@ using WaterLinkConnectServer.Devices.SpinTouch;
 using WLCTypes.Server;
 using Xunit;
 
+// The emulated meter is picked by one process-wide environment variable (WLC_EMULATED_METER) and
+// the drivers keep static state, so test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WLC.Tests
 {
     /// <summary>
     /// SpinTouchDevice through the STDLL stand-in (stubs/STDLL.c) emulating an attached meter.
-    /// The meter drivers share static state and one native library per process, so every test
-    /// that picks an emulated meter belongs to this collection.
     /// </summary>
-    [Collection("Emulated meter")]
     public class SpinTouchTests
     {
         public SpinTouchTests()
