@@ -14,6 +14,7 @@ namespace WLC.Tests
     /// The discs' two scans (ticks 15 and 30) through SpinClassicDevice.run_scan over the WLSDLL
     /// stand-in, which reads the 48 counts (428, 525, 568, 635 nm; wells 1-12, blank in 11).
     /// </summary>
+    [Collection("Emulated meter")]
     public class SpinDiscTests
     {
         private const string Readings =
@@ -22,17 +23,17 @@ namespace WLC.Tests
             "919 501 809 754 699 644 589 534 479 424 1000 1000\n" +
             "906 851 796 950 686 631 576 521 466 411 1000 1000\n";
 
-        static SpinDiscTests()
+        private static readonly string ReadingsFile = Path.Combine(Path.GetTempPath(), "wlc-discs-" + Guid.NewGuid().ToString("N") + ".txt");
+
+        public SpinDiscTests()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "wlc-discs-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "readings.txt"), Readings);
+            File.WriteAllText(ReadingsFile, Readings);
             Environment.SetEnvironmentVariable("WLC_EMULATED_METER", "spinclassic");
-            Environment.SetEnvironmentVariable("WLC_WLS_READINGS", Path.Combine(dir, "readings.txt"));
-            WLCLogger.LogDirectory = dir;
-            WLCLogger.FileName = "console";
+            Environment.SetEnvironmentVariable("WLC_WLS_READINGS", ReadingsFile);
+            WLCLogger.LogDirectory = Path.Combine(Path.GetTempPath(), "wlc-tests-logs");
             AllaTecMeter.Log = new WLCLogger();
-            new SpinClassicDevice(IntPtr.Zero);
+            if (null == SpinDisk.Meter)
+                new SpinClassicDevice(IntPtr.Zero);
         }
 
         /// <summary>Both scans of a disc, each result rounded to its decimals as DoWaterTest does.</summary>
