@@ -14,8 +14,8 @@ namespace WLC.Tests
 {
     /// <summary>
     /// SpinTouchDevice through the STDLL stand-in (stubs/STDLL.c) emulating an attached meter.
-    /// The meter drivers share static state and one native library per process, so every test
-    /// that picks an emulated meter belongs to this collection.
+    /// The emulated meter is picked by one process-wide environment variable and the drivers keep
+    /// static state, so every test that picks an emulated meter belongs to this collection.
     /// </summary>
     [Collection("Emulated meter")]
     public class SpinTouchTests
@@ -30,9 +30,11 @@ namespace WLC.Tests
         [Fact]
         public void GetLogTurnsStoredTestsIntoResults()
         {
-            var meter = new SpinTouchDevice(IntPtr.Zero);
-
-            List<TestResult> results = meter.GetLog().TestResults;
+            List<TestResult> results;
+            using (var meter = new SpinTouchDevice(IntPtr.Zero))
+            {
+                results = meter.GetLog().TestResults;
+            }
 
             // The meter holds three tests with three, two and one valid results.
             Assert.Equal(6, results.Count);
@@ -49,7 +51,7 @@ namespace WLC.Tests
         [Fact]
         public void UpdateGoesThroughUpdatingBackToReady()
         {
-            var meter = new SpinTouchDevice(IntPtr.Zero);
+            using var meter = new SpinTouchDevice(IntPtr.Zero);
             Assert.Equal(MeterStatus.RequiresUpdate, meter.Ping().Status);
             var seen = new HashSet<MeterStatus>();
 
