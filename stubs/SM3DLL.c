@@ -9,7 +9,12 @@
 #include <string.h>
 #include <unistd.h>
 
-typedef void (*sm3_callback)(int cbCode, int cbVal);
+#if defined(__i386__)
+#define CB_CALL __attribute__((stdcall)) /* the C# callback delegates are StdCall */
+#else
+#define CB_CALL
+#endif
+typedef void (CB_CALL *sm3_callback)(int cbCode, int cbVal);
 
 typedef struct { /* TTestLogStruct, sequential layout */
     float Blank, Sample, Absorbance, Concentration, Transmittance;

@@ -9,7 +9,12 @@
 #include <string.h>
 #include <unistd.h>
 
-typedef void (*wls_callback)(int cbCode, int cbVal);
+#if defined(__i386__)
+#define CB_CALL __attribute__((stdcall)) /* the C# callback delegates are StdCall */
+#else
+#define CB_CALL
+#endif
+typedef void (CB_CALL *wls_callback)(int cbCode, int cbVal);
 
 #pragma pack(push, 1)
 typedef struct { /* TDLLStatusData: bytes 0..11, Switches at 12, speeds at 16 and 18, 49 bytes */

@@ -411,7 +411,7 @@ namespace WaterLinkConnectServer
                 HttpListenerContext context = listener.EndGetContext(result);
                 HttpListenerRequest request = context.Request;
                 HttpListenerResponse response = context.Response;
-                response.AddHeader(@"Access-Control-Allow-Origin", request.Headers["Origin"]);
+                response.AddHeader(@"Access-Control-Allow-Origin", request.Headers["Origin"] ?? string.Empty);
                 response.AddHeader(@"Access-Control-Allow-Private-Network", "true");
                 response.AddHeader(@"Access-Control-Allow-Methods", "GET, POST, OPTIONS");
                 response.AddHeader(@"Access-Control-Allow-Headers", "*");
