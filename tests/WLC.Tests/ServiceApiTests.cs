@@ -24,7 +24,7 @@ namespace WLC.Tests
         readonly Process proc;
         readonly int port;
 
-        /// <param name="file">an environment variable of the stand-in and the contents of the file it names</param>
+        /// <param name="fileVariable">a stand-in's variable naming a file, written with fileContents</param>
         public ServiceRun(string meter, string fileVariable = null, string fileContents = null)
         {
             var key = Path.Combine(dir, "registry", "LocalMachine", "software", "allatec", "wlc");
@@ -157,8 +157,8 @@ namespace WLC.Tests
         public void ForcedUpdateBootloadsAndTheMeterComesBackReady()
         {
             Assert.Equal(HttpStatusCode.OK, svc.Get("v2/update/force").Code);
-            Assert.Contains("Bootload result code: 0", svc.Output);
             svc.WaitFor(MeterStatus.Ready);
+            Assert.Contains("Bootload result code: 0", svc.Output);
         }
 
         [Fact]
