@@ -9,6 +9,7 @@ namespace WaterLinkConnectPatcher
     using System.Net;
     using System.ServiceProcess;
     using System.Security.Cryptography.X509Certificates;
+    using Microsoft.Win32;
 
     class Manifest
     {
@@ -26,7 +27,7 @@ namespace WaterLinkConnectPatcher
 
         public String downloadPath;
         public Version versionNumber;
-        private const string updateServer = "https://updates.example/manifest.json";
+        private string updateServer = Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "UPDATESERVER", null) as String ?? "https://updates.example/manifest.json";
 
         public void Cleanup()
         {
@@ -64,7 +65,7 @@ namespace WaterLinkConnectPatcher
         {
 
             
-            var request = (HttpWebRequest)WebRequest.Create("http://localhost/wlc/about/");
+            var request = (HttpWebRequest)WebRequest.Create(String.Format("http://localhost:{0}/wlc/about/", Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "PORT", 80) ?? 80));
             var response = (HttpWebResponse)request.GetResponse();
 
 
