@@ -7,14 +7,16 @@ using System.Net.Sockets;
 using System.Text;
 using Microsoft.Win32;
 using WaterLinkConnectPatcher;
+using WaterLinkConnectServer;
 using WLCStubs;
 using Xunit;
 
 namespace WLC.Tests
 {
     /// <summary>The patcher against the service's /wlc/about/ and the stand-in update server, both found
-    /// through the settings under HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC (in a registry store of the tests' own).</summary>
-    [Collection("Registry")]
+    /// through the settings under HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC (in a registry store of the tests' own).
+    /// The service runs in this process and sets up the emulated meters, hence the collection.</summary>
+    [Collection("Emulated meter")]
     public class PatcherTests : IDisposable
     {
         const string Key = @"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC";
@@ -50,7 +52,7 @@ namespace WLC.Tests
             return port;
         }
 
-        /// <summary>Answers the service's /wlc/ routes with a fixed body, for a service that reports no version.</summary>
+        /// <summary>Answers the service's /wlc/ routes with a fixed body: a service that reports no version (the real one always does).</summary>
         void StartServiceAnswering(string json)
         {
             service = new HttpListener();
@@ -82,20 +84,26 @@ namespace WLC.Tests
         [Fact]
         public void CheckForUpdates_DownloadsRequiredOnlyWhenTheServiceIsOlder()
         {
-            StartServiceAnswering("{\"version\":\"1.0.0.0\",\"RequiredAPIVersion\":\"1.7\",\"documentation\":\"\"}");
-            Version running = new Version(1, 0, 0, 0);
-            var patcher = new WLCPatcher { downloadPath = Path.Combine(dir, "download") };
-            string required = Path.Combine(patcher.downloadPath, "required.exe");
+            Registry.SetValue(Key, "LOGDIR", Path.Combine(dir, "logs"));
+            var server = new WLCServer();
+            server.Start();
+            try
+            {
+                Version running = typeof(WLCServer).Assembly.GetName().Version;
+                var patcher = new WLCPatcher { downloadPath = Path.Combine(dir, "download") };
+                string required = Path.Combine(patcher.downloadPath, "required.exe");
 
-            Publish(new Version(running.Major + 1, 0).ToString(), "0.1");
-            Assert.True(patcher.CheckForUpdates());
-            Assert.Equal(running, patcher.versionNumber);
-            Assert.Equal("required " + new Version(running.Major + 1, 0), File.ReadAllText(required));
-            Assert.False(File.Exists(Path.Combine(patcher.downloadPath, "recomended.exe")));
+                Publish(new Version(running.Major + 1, 0).ToString(), "0.1");
+                Assert.True(patcher.CheckForUpdates());
+                Assert.Equal(running, patcher.versionNumber);
+                Assert.Equal("required " + new Version(running.Major + 1, 0), File.ReadAllText(required));
+                Assert.False(File.Exists(Path.Combine(patcher.downloadPath, "recomended.exe")));
 
-            Publish(running.ToString(), "0.1");
-            Assert.False(patcher.CheckForUpdates());
-            Assert.False(File.Exists(required));
+                Publish(running.ToString(), "0.1");
+                Assert.False(patcher.CheckForUpdates());
+                Assert.False(File.Exists(required));
+            }
+            finally { server.Stop(); }
         }
 
         [Fact]
