@@ -309,9 +309,16 @@ namespace WaterLinkConnectClient.data
         /// <param name="Query"></param>
         public void ExportData(string File, string Query = "SELECT * FROM TestResult", bool Columns = false)
         {
+            ExportData(File, QueryTestResult(Query), Columns);
+        }
+
+        /// <summary>
+        /// Exports the given test results, such as the rows a filtered query returned, to csv files
+        /// </summary>
+        public void ExportData(string File, List<UI_TestResult> TestResults, bool Columns)
+        {
             if (Columns)
             {
-                List<UI_TestResult> TestResults = QueryTestResult(Query);
                 Dictionary<string, EX_SpinTestSession> Results = new();
                 List<string> TestNames = new List<string>();
                 foreach (UI_TestResult test in TestResults)
@@ -402,7 +409,6 @@ namespace WaterLinkConnectClient.data
             }
             else
             {
-                List<UI_TestResult> TestResults = QueryTestResult(Query);
                 using (var writer = new StreamWriter(File))
                 {
                     var csvWriter = new CsvHelper.CsvWriter(writer, System.Globalization.CultureInfo.CurrentCulture, false);
