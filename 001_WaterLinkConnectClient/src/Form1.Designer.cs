@@ -38,7 +38,6 @@ namespace WaterLinkConnectClient
         private System.Windows.Forms.Label label5;
         private System.Windows.Forms.Button FirmwareUpdateButton;
         private System.Windows.Forms.Button StartServiceButton;
-        private System.Windows.Forms.SaveFileDialog ExportDataDialog;
         private System.Windows.Forms.Label label13;
         private System.Windows.Forms.Panel LocationPanel;
         private System.Windows.Forms.Label label12;
@@ -49,13 +48,11 @@ namespace WaterLinkConnectClient
         private System.Windows.Forms.DataGridViewTextBoxColumn rangeDataGridViewTextBoxColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn notesDataGridViewTextBoxColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn factorDataGridViewTextBoxColumn;
-        private System.Windows.Forms.BindingSource uITestResultBindingSource;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.SplitContainer splitContainer2;
         private System.ComponentModel.BackgroundWorker ServiceInfoWorker;
         private System.Windows.Forms.SplitContainer splitContainer3;
         private System.Windows.Forms.Panel panel2;
-        private System.ComponentModel.BackgroundWorker DatabaseWorker;
         private System.Windows.Forms.PictureBox Spinner;
         private System.Windows.Forms.Panel NoServicesPanel;
         private System.Windows.Forms.Label label16;
@@ -129,7 +126,6 @@ namespace WaterLinkConnectClient
             this.splitContainer3 = new System.Windows.Forms.SplitContainer();
             this.Spinner = new System.Windows.Forms.PictureBox();
             this.ResultsQueuePanel = new System.Windows.Forms.FlowLayoutPanel();
-            this.uITestResultBindingSource = new System.Windows.Forms.BindingSource(this.components);
             this.MeterStatusWorker = new System.ComponentModel.BackgroundWorker();
             this.WaterTestWorker = new System.ComponentModel.BackgroundWorker();
             this.DataLogWorker = new System.ComponentModel.BackgroundWorker();
@@ -198,11 +194,9 @@ namespace WaterLinkConnectClient
             this.TaskProgressBar = new System.Windows.Forms.ProgressBar();
             this.TaskNameLabel = new System.Windows.Forms.Label();
             this.progressBar2 = new System.Windows.Forms.ProgressBar();
-            this.ExportDataDialog = new System.Windows.Forms.SaveFileDialog();
             this.firmwareUpdateWorker = new System.ComponentModel.BackgroundWorker();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.ServiceInfoWorker = new System.ComponentModel.BackgroundWorker();
-            this.DatabaseWorker = new System.ComponentModel.BackgroundWorker();
             this.StartServiceWorker = new System.ComponentModel.BackgroundWorker();
             this.printPreviewDialog1 = new System.Windows.Forms.PrintPreviewDialog();
             this.printDialog1 = new System.Windows.Forms.PrintDialog();
@@ -216,7 +210,6 @@ namespace WaterLinkConnectClient
             this.splitContainer3.Panel1.SuspendLayout();
             this.splitContainer3.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.Spinner)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.uITestResultBindingSource)).BeginInit();
             this.flowLayoutPanel1.SuspendLayout();
             this.panel2.SuspendLayout();
             this.COMPortPanel.SuspendLayout();
@@ -322,10 +315,6 @@ namespace WaterLinkConnectClient
             // 
             resources.ApplyResources(this.ResultsQueuePanel, "ResultsQueuePanel");
             this.ResultsQueuePanel.Name = "ResultsQueuePanel";
-            // 
-            // uITestResultBindingSource
-            // 
-            this.uITestResultBindingSource.DataSource = typeof(WaterLinkConnectClient.data.Models.UI_TestResult);
             // 
             // WaterTestWorker
             // 
@@ -818,10 +807,6 @@ namespace WaterLinkConnectClient
             this.progressBar2.Step = 1;
             this.progressBar2.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
             // 
-            // ExportDataDialog
-            // 
-            this.ExportDataDialog.DefaultExt = "csv";
-            // 
             // firmwareUpdateWorker
             // 
             this.firmwareUpdateWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.firmwareUpdateWorker_DoWork);
@@ -848,11 +833,6 @@ namespace WaterLinkConnectClient
             // 
             this.ServiceInfoWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.ServiceInfoWorker_DoWork);
             this.ServiceInfoWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.ServiceInfoWorker_RunWorkerCompleted);
-            // 
-            // DatabaseWorker
-            // 
-            this.DatabaseWorker.DoWork += new System.ComponentModel.DoWorkEventHandler(this.DatabaseWorker_DoWork);
-            this.DatabaseWorker.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.DatabaseWorker_RunWorkerCompleted);
             // 
             // StartServiceWorker
             // 
@@ -895,7 +875,6 @@ namespace WaterLinkConnectClient
             ((System.ComponentModel.ISupportInitialize)(this.splitContainer3)).EndInit();
             this.splitContainer3.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.Spinner)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.uITestResultBindingSource)).EndInit();
             this.flowLayoutPanel1.ResumeLayout(false);
             this.flowLayoutPanel1.PerformLayout();
             this.panel2.ResumeLayout(false);

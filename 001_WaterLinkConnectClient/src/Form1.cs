@@ -50,6 +50,8 @@ namespace WaterLinkConnectClient
                     {
                         d.ShowDialog();
                     }
+                    // The dialog keeps the chosen or created file in the settings.
+                    DB.SetDBFile(Properties.Settings.Default.DatabaseFile);
                 }
             }
             else
@@ -249,12 +251,6 @@ namespace WaterLinkConnectClient
             {
                 MessageBox.Show(string.Format("Unable to Open Service settings.\n {0}", ex.Message));
             }
-        }
-
-        private void button9_Click(object sender, EventArgs e)
-        {
-            ExportDataDialog.ShowDialog();
-           
         }
 
         private void previewGridView_CellContentClick(object sender, 
@@ -932,28 +928,6 @@ namespace WaterLinkConnectClient
         private void progressBar1_Click(object sender, EventArgs e)
         {
 
-        }
-
-        private void DatabaseWorker_DoWork(object sender, DoWorkEventArgs e)
-        {
-
-            // The argument must be an object[] of seven items: the database controller, a bool,
-            // two DateTimes and three List<string>. Any other shape throws in the casts.
-            object[] args = e.Argument as object[];
-
-            e.Result = (args[0] as WLCDatabaseControler).QueryFromFilters((bool)args[1], (DateTime)args[2], (DateTime)args[3], args[4] as List<string>, args[5] as List<string>, args[6] as List<string>);
-        }
-
-        private void DatabaseWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
-        {
-
-            List<UI_TestResult> results = e.Result as List<UI_TestResult>;
-                   // Results are appended to the binding source without clearing it, so repeated
-                   // queries accumulate rows.
-                   foreach (UI_TestResult result in results)
-                   {
-                       uITestResultBindingSource.Add(result);
-                   }
         }
 
         private void pictureBox1_Click(object sender, EventArgs e)
