@@ -16,6 +16,7 @@ using ClientSettings = WaterLinkConnectClient.Properties.Settings;
 namespace WLC.Tests
 {
     // The client's main window and its results panel, run under Xvfb (README's test command).
+    [Collection("WinForms")]
     public class ClientWindowTests
     {
         private static object Field(object o, string name) =>
