@@ -25,16 +25,16 @@ namespace WaterLinkConnectClient
             // TitleLabel
             // 
             TitleLabel.AutoSize = true;
-            TitleLabel.Font = new Font("Segoe UI", 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
-            TitleLabel.Location = new Point(8, 6);
+            TitleLabel.Font = new Font("Segoe UI", 9.75F, FontStyle.Bold, GraphicsUnit.Point, 0);
+            TitleLabel.Location = new Point(6, 7);
             TitleLabel.Name = "TitleLabel";
             // 
             // MessageLabel
             // 
-            MessageLabel.Font = new Font("Segoe UI", 10F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            MessageLabel.Location = new Point(8, 32);
+            MessageLabel.Font = new Font("Segoe UI", 9.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
+            MessageLabel.Location = new Point(90, 7);
             MessageLabel.Name = "MessageLabel";
-            MessageLabel.Size = new Size(584, 40);
+            MessageLabel.Size = new Size(504, 20);
             // 
             // MessageBoxPanel
             // 
@@ -43,7 +43,7 @@ namespace WaterLinkConnectClient
             ForeColor = Color.White;
             Margin = new Padding(3);
             Name = "MessageBoxPanel";
-            Size = new Size(600, 78);
+            Size = new Size(600, 34);
             ResumeLayout(false);
             PerformLayout();
         }

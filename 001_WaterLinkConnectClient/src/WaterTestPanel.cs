@@ -156,6 +156,9 @@ namespace WaterLinkConnectClient
                 });
             }
 
+            // The messages push the grid and the buttons down: the panel grows by their height.
+            Height += MessagePanel.PreferredSize.Height;
+
             // With no results, only the messages stay visible. Hiding the buttons also prevents
             // saving or exporting an empty list.
             if (0 < responce.TestResults.Count)

@@ -119,7 +119,7 @@ namespace Telerik.WinControls.UI
         internal override DataGridViewColumn CreateColumn()
         {
             DataGridViewColumn column = base.CreateColumn();
-            column.DefaultCellStyle.Format = "g";
+            column.DefaultCellStyle.Format = "yyyy-MM-dd HH:mm";
             return column;
         }
     }
