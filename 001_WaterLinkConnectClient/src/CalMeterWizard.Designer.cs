@@ -40,7 +40,7 @@ namespace WaterLinkConnectClient
             // 
             InstructionLabel.Location = new Point(12, 12);
             InstructionLabel.Name = "InstructionLabel";
-            InstructionLabel.Size = new Size(456, 40);
+            InstructionLabel.Size = new Size(624, 40);
             InstructionLabel.Text = "Place the calibration disc in the meter, close the lid and press Start.";
             // 
             // StartButton
@@ -59,7 +59,7 @@ namespace WaterLinkConnectClient
             // 
             CalProgressBar.Location = new Point(140, 66);
             CalProgressBar.Name = "CalProgressBar";
-            CalProgressBar.Size = new Size(328, 20);
+            CalProgressBar.Size = new Size(496, 20);
             CalProgressBar.Style = ProgressBarStyle.Marquee;
             CalProgressBar.Visible = false;
             // 
@@ -67,14 +67,14 @@ namespace WaterLinkConnectClient
             // 
             StatusLabel.Location = new Point(12, 104);
             StatusLabel.Name = "StatusLabel";
-            StatusLabel.Size = new Size(456, 24);
+            StatusLabel.Size = new Size(624, 24);
             StatusLabel.Font = new Font("Segoe UI", 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
             // 
             // MessagePanel
             // 
             MessagePanel.Location = new Point(12, 132);
             MessagePanel.Name = "MessagePanel";
-            MessagePanel.Size = new Size(456, 150);
+            MessagePanel.Size = new Size(624, 170);
             MessagePanel.AutoScroll = true;
             MessagePanel.FlowDirection = FlowDirection.TopDown;
             MessagePanel.WrapContents = false;
@@ -83,7 +83,7 @@ namespace WaterLinkConnectClient
             // 
             CloseButton.BackColor = Color.FromArgb(32, 134, 191);
             CloseButton.FlatStyle = FlatStyle.Flat;
-            CloseButton.Location = new Point(378, 290);
+            CloseButton.Location = new Point(546, 310);
             CloseButton.Name = "CloseButton";
             CloseButton.Size = new Size(90, 32);
             CloseButton.TabIndex = 1;
@@ -102,7 +102,7 @@ namespace WaterLinkConnectClient
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = Color.RoyalBlue;
             CancelButton = CloseButton;
-            ClientSize = new Size(480, 334);
+            ClientSize = new Size(648, 354);
             Controls.Add(InstructionLabel);
             Controls.Add(StartButton);
             Controls.Add(CalProgressBar);

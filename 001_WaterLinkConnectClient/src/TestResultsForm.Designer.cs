@@ -34,7 +34,7 @@ namespace WaterLinkConnectClient
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = Color.RoyalBlue;
-            ClientSize = new Size(607, 412);
+            ClientSize = new Size(607, 500);
             ForeColor = Color.White;
             Name = "TestResultsForm";
             StartPosition = FormStartPosition.CenterParent;

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using WaterLinkConnectClient;
 using WaterLinkConnectClient.data;
@@ -45,10 +47,10 @@ namespace WLC.Tests
             db.InsertTestResult(new UI_TestResult { Name = name, Location = location, Meter = meter, Value = value, Units = "ppm", State = "=", Timestamp = time });
         }
 
-        private static void Query(Form form, Action start)
+        private static void Query(Form form, Action start, string worker = "DatabaseWorker")
         {
             bool done = false;
-            Field<BackgroundWorker>(form, "DatabaseWorker").RunWorkerCompleted += (s, e) => done = true;
+            Field<BackgroundWorker>(form, worker).RunWorkerCompleted += (s, e) => done = true;
             start();
             DateTime until = DateTime.Now.AddSeconds(20);
             while (!done && DateTime.Now < until)
@@ -133,6 +135,59 @@ namespace WLC.Tests
             Assert.All(stored, r => Assert.Equal("Pool", r.Location));
             Assert.All(stored, r => Assert.Equal("SpinTouch", r.Meter));
             Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void SetupCreatesANewDatabaseAndRemembersIt()
+        {
+            string file = Path.Combine(dir, "New.sqlite");
+            using (SetupDBForm form = new SetupDBForm())
+            {
+                form.Show();
+                Field<SaveFileDialog>(form, "CreateDBDialog").FileName = file;
+                typeof(SetupDBForm).GetMethod("CreateDBDialog_FileOk", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, new CancelEventArgs() });
+                Assert.True(form.IsDisposed);
+            }
+            Assert.Equal(file, WaterLinkConnectClient.Properties.Settings.Default.DatabaseFile);
+            WLCDatabaseControler created = new WLCDatabaseControler(file);
+            created.InsertTestResult(new UI_TestResult { Name = "pH", Location = "Pool", Meter = "SpinTouch", Value = 7.2m, Timestamp = DateTime.Now });
+            Assert.True(created.CheckDatabase());
+        }
+
+        [Fact]
+        public void CalibrationWizardShowsTheOutcomeAndMeterErrors()
+        {
+            System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            HttpListener service = new HttpListener();
+            service.Prefixes.Add(string.Format("http://localhost:{0}/wlc/", port));
+            service.Start();
+            string asked = null;
+            service.BeginGetContext(ar =>
+            {
+                HttpListenerContext c = service.EndGetContext(ar);
+                asked = c.Request.Url.AbsolutePath;
+                // The service's answer to a failed calibration: 409 and the meter's errors.
+                APIActionResponseV2 failed = new APIActionResponseV2();
+                failed.Errors.Add(new ErrorListV2 { Code = 5, Details = "Chamber empty", Severity = WLCTypes.Server.SeverityLevel.Error });
+                failed.Errors.Add(new ErrorListV2 { Code = 11, Details = "trace", Severity = WLCTypes.Server.SeverityLevel.Debug });
+                byte[] body = Encoding.UTF8.GetBytes(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(failed));
+                c.Response.StatusCode = 409;
+                c.Response.OutputStream.Write(body, 0, body.Length);
+                c.Response.Close();
+            }, null);
+
+            using (CalMeterWizard form = new CalMeterWizard(string.Format("http://localhost:{0}/wlc/V2/calibrate", port)))
+            {
+                form.Show();
+                Query(form, Field<Button>(form, "StartButton").PerformClick, "CalibrateWorker");
+                Assert.Equal("/wlc/V2/calibrate", asked);
+                Assert.Equal("Meter Error", Field<Label>(form, "StatusLabel").Text);
+                Assert.Single(Field<FlowLayoutPanel>(form, "MessagePanel").Controls.OfType<MessageBoxPanel>());
+            }
+            service.Stop();
         }
     }
 }
