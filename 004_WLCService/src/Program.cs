@@ -2,6 +2,9 @@ namespace WLCService
 {
     static class Program
     {
-        static void Main() => System.ServiceProcess.ServiceBase.Run(new Service1());
+        static void Main()
+        {
+            System.ServiceProcess.ServiceBase.Run(new Service1());
+        }
     }
 }

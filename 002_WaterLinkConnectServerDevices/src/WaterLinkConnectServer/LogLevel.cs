@@ -11,6 +11,8 @@ namespace WaterLinkConnectServer
         Warning = 2,
         Monitor = 3,
         Error = 4,
-        INF = Monitor, DBG = Debug, ERR = Error
+        INF = Monitor,
+        DBG = Debug,
+        ERR = Error
     }
 }

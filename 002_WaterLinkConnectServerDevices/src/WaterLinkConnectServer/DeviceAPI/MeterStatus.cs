@@ -5,7 +5,9 @@ namespace WaterLinkConnectServer.DeviceAPI
     /// </summary>
     public enum MeterStatus
     {
-        /// <summary>No meter attached.</summary>
+        /// <summary>
+        /// No meter attached.
+        /// </summary>
         Init = 0,
         Offline = Init,
         OFFLINE = Init,
@@ -17,7 +19,9 @@ namespace WaterLinkConnectServer.DeviceAPI
         BUSY = Busy,
         Updating = 3,
         UPDATING = Updating,
-        /// <summary>Connected with an update on offer.</summary>
+        /// <summary>
+        /// Connected with an update on offer.
+        /// </summary>
         RequiresUpdate = 4,
         UPTODATE = RequiresUpdate,
         Connected = RequiresUpdate,

@@ -10,10 +10,14 @@ namespace WaterLinkConnectServer.DeviceAPI
         public decimal Value { get; set; }
         public int Decimals { get; set; }
         public string Units { get; set; }
-        /// <summary>"=" in range, "+" over, "-" under, "#" not measured.</summary>
+        /// <summary>
+        /// "=" in range, "+" over, "-" under, "#" not measured.
+        /// </summary>
         public string State { get; set; }
         public string Tag { get; set; }
-        /// <summary>In the form the client parses, "yyyy-MM-dd HH:mm:ss.sss"; the creation time unless the meter gives one.</summary>
+        /// <summary>
+        /// In the form the client parses, "yyyy-MM-dd HH:mm:ss.sss"; the creation time unless the meter gives one.
+        /// </summary>
         public string TimeStamp { get; set; } = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.sss");
     }
 }
