@@ -2,13 +2,18 @@
  * Stand-in for libs\STDLL.dll, the USB library of the touch-screen spin meter that
  * SpinTouchDevice drives (mapped to libSTDLL.so by WaterLinkConnectServerDevices.dll.config).
  * It emulates one attached meter when WLC_EMULATED_METER=spintouch, else it reports no meter.
- * The meter holds a few stored tests in the _Test layout, its firmware and fill (font, text,
- * image) versions, and flashes the newer bundled ones with progress callbacks; a reboot drops
- * and reconnects it. Callback codes: 3/6/7/8 progress (firmware, fonts, texts, images),
- * 15 connection change (0x101 connected), 16 plug-and-play registration.
+ * The meter holds its firmware and fill (font, text, image) versions, and flashes the newer
+ * bundled ones with progress callbacks; a reboot drops and reconnects it. Callback codes: 3/6/7/8
+ * progress (firmware, fonts, texts, images), 15 connection change (0x101 connected), 16
+ * plug-and-play registration. Its stored tests, in the _Test layout, are read at init from the
+ * text file named by WLC_ST_LOGS, one test a line (up to 12 results):
+ *   YYYY-MM-DD hh:mm:ss,pm,b24,disc,sample,type,value,decimals[,type,value,decimals...]
+ * A scan's 72 readings (rows 390, 525, 428, 568, 470, 635 nm x 12 wells) are read from the file
+ * named by WLC_ST_READINGS (numbers separated by spaces, commas or lines).
  */
 #include <pthread.h>
 #include <stdint.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
@@ -70,58 +75,53 @@ static int meter_named(void)
     return m && 0 == strcmp(m, "spintouch");
 }
 
-static void store_test(int n, const uint8_t *types, const uint8_t *decs, const float *vals, int count,
-                       TTestTime t, uint8_t disc, uint8_t sanitizer)
-{
-    _Test *r = &meter.log[n];
-    memset(r, 0, sizeof *r);
-    r->startsig = SIG_START;
-    for (int i = 0; i < count; i++) {
-        r->TestResult[i].TestType = types[i];
-        r->TestResult[i].Decimals = decs[i];
-        r->TestResult[i].Value = vals[i];
-    }
-    r->TestTime = t;
-    r->ValidResults = count;
-    r->DiscType = disc;
-    r->Sanitizer = sanitizer;
-    r->endsig = SIG_END;
-}
-
 static void set_log_count(int n)
 {
     meter.eeprom[ee_NextLogNum][0] = n & 0xFF;
     meter.eeprom[ee_NextLogNum][1] = (n >> 8) & 0xFF;
 }
 
-/* A meter as shipped: older firmware and fonts than bundled, and three stored tests. */
+/* A meter as shipped: older firmware and fonts than bundled. */
 static void make_meter(void)
 {
     meter.fw = (1 << 8) | 9;
     meter.fill = (TSpinTouchFillVersions){ 6, 5, 9, 0, 0, 0 };
-    {   /* disc 101 (0), chlorine: 3:07:45 pm on a 12-hour clock */
-        uint8_t t[] = { 1, 5, 6 }, d[] = { 1, 1, 0 };
-        float v[] = { 2.46f, 7.43f, 118.6f };
-        store_test(0, t, d, v, 3, (TTestTime){ 26, 3, 14, 3, 7, 45, 1, 0 }, 0, 0);
-    }
-    {   /* disc 201 (2), bromine: 09:30:00 on a 24-hour clock */
-        uint8_t t[] = { 3, 7 }, d[] = { 2, 0 };
-        float v[] = { 4.128f, 251.4f };
-        store_test(1, t, d, v, 2, (TTestTime){ 26, 3, 15, 9, 30, 0, 0, 1 }, 2, 2);
-    }
-    {   /* disc 101, chlorine: 11:58:02 am on a 12-hour clock */
-        uint8_t t[] = { 1 }, d[] = { 2 };
-        float v[] = { 0.555f };
-        store_test(2, t, d, v, 1, (TTestTime){ 26, 3, 16, 11, 58, 2, 0, 0 }, 0, 0);
-    }
-    set_log_count(3);
     meter_made = 1;
+}
+
+/* The meter's stored tests: the lines of the file named by WLC_ST_LOGS, none without it. */
+static void read_tests(void)
+{
+    const char *path = getenv("WLC_ST_LOGS");
+    FILE *f = path ? fopen(path, "r") : NULL;
+    char line[512];
+    int n = 0;
+    while (f && n < MAX_LOGS && fgets(line, sizeof line, f)) {
+        _Test *r = &meter.log[n];
+        TTestTime *t = &r->TestTime;
+        int year, used, k = 0;
+        float value;
+        memset(r, 0, sizeof *r);
+        if (sscanf(line, "%d-%hhu-%hhu %hhu:%hhu:%hhu,%hhu,%hhu,%hhu,%hhu%n", &year, &t->month, &t->day,
+                   &t->hr, &t->min, &t->sec, &t->pm, &t->b24, &r->DiscType, &r->Sanitizer, &used) != 10) continue;
+        for (char *p = line + used; k < 12 && sscanf(p, ",%hhu,%f,%hhu%n", &r->TestResult[k].TestType,
+                                                     &value, &r->TestResult[k].Decimals, &used) == 3; p += used)
+            r->TestResult[k++].Value = value;
+        t->year = year - 2000;
+        r->ValidResults = k;
+        r->startsig = SIG_START;
+        r->endsig = SIG_END;
+        n++;
+    }
+    if (f) fclose(f);
+    set_log_count(n);
 }
 
 int st_initDevice(int handle)
 {
     (void)handle;
     if (!meter_made) make_meter();
+    read_tests();
     attached = meter_named();
     host_count = 0;
     return 0;
@@ -226,31 +226,20 @@ int st_reboot(void)
     return 0;
 }
 
-/* e^x by its series (halved into range, then squared back), so the library needs no libm. */
-static double expo(double x)
-{
-    int n = 0;
-    double sum = 1, term = 1;
-    for (; x < -1 || x > 1; n++) x /= 2;
-    for (int k = 1; k < 20; k++) sum += term *= x / k;
-    while (n--) sum *= sum;
-    return sum;
-}
-
-/* One scan of the twelve wells under the six LEDs: light through each well's dye. */
+/* One scan of the twelve wells under the six LEDs; non-zero when the readings can't be had. */
 int st_fullSingle(void)
 {
-    static const int nm[6] = { 390, 525, 428, 568, 470, 635 };
     uint16_t *rows[6] = { scan.row390, scan.row525, scan.row428, scan.row568, scan.row470, scan.row635 };
+    const char *path = getenv("WLC_ST_READINGS");
+    FILE *f = path && attached ? fopen(path, "r") : NULL;
+    int n = 0;
     scan_ready = 0;
     if (!attached) return -999;
-    for (int r = 0; r < 6; r++)
-        for (int w = 0; w < 12; w++) {
-            double peak = 400 + 20 * w, width = 60;
-            double d = (nm[r] - peak) / width;
-            double absorbance = 0.1 * w * expo(-d * d);
-            rows[r][w] = (uint16_t)(60000 * expo(-2.302585 * absorbance));
-        }
+    if (f) {
+        while (n < 72 && fscanf(f, " %hu%*[ ,;\t\r\n]", &rows[n / 12][n % 12]) == 1) n++;
+        fclose(f);
+    }
+    if (n != 72) return -1;
     scan_ready = 1;
     return 0;
 }

@@ -189,13 +189,15 @@ namespace WLC.Tests
         [Fact]
         public void SpinTouchLogReturnsItsStoredTestsAfterTheUpdate()
         {
-            using (var svc = new ServiceRun("spintouch"))
+            using (var svc = new ServiceRun("spintouch", "WLC_ST_LOGS",
+                "2024-05-06 02:30:00,1,0,0,0,5,7.4,1,1,1.25,2\n2024-05-07 09:15:00,0,1,2,2,3,4.5,1\n"))
             {
                 svc.WaitFor(MeterStatus.RequiresUpdate);
                 svc.Get("v2/update");
                 svc.WaitFor(MeterStatus.Ready);
                 var logs = svc.Get<APIActionResponseV2>("v2/log").TestResults;
-                Assert.Contains(logs, r => r.Name == "PH" && r.Value == 7.4m);
+                Assert.Equal(new[] { "PH 7.4 2024-05-06 14:30:00.00", "FCL 1.25 2024-05-06 14:30:00.00", "BR 4.5 2024-05-07 09:15:00.00" },
+                    logs.Select(r => $"{r.Name} {r.Value} {r.TimeStamp}"));
             }
         }
 

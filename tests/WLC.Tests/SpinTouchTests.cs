@@ -20,9 +20,19 @@ namespace WLC.Tests
     [Collection("Emulated meter")]
     public class SpinTouchTests
     {
+        // Stored tests: 3:07:45 pm on a 12-hour clock, 12:30 on a 24-hour clock, 12:05:02 am.
+        private const string Logs =
+            "2026-03-14 03:07:45,1,0,0,0,1,2.46,1,5,7.43,1,6,118.6,0\n" +
+            "2026-03-15 12:30:00,0,1,2,2,3,4.128,2,7,251.4,0\n" +
+            "2026-03-16 12:05:02,0,0,0,0,1,0.555,2\n";
+
+        private static readonly string LogsFile = Path.Combine(Path.GetTempPath(), "wlc-st-logs-" + Guid.NewGuid().ToString("N") + ".txt");
+
         public SpinTouchTests()
         {
+            File.WriteAllText(LogsFile, Logs);
             Environment.SetEnvironmentVariable("WLC_EMULATED_METER", "spintouch");
+            Environment.SetEnvironmentVariable("WLC_ST_LOGS", LogsFile);
             WLCLogger.LogDirectory = Path.Combine(Path.GetTempPath(), "wlc-tests-logs");
             AllaTecMeter.Log = new WLCLogger();
         }
@@ -42,10 +52,10 @@ namespace WLC.Tests
             Assert.Equal("FCL", first.Name);
             Assert.Equal(2.5m, first.Value);   // 2.46 stored with one decimal
             Assert.Equal(1, first.Decimals);
-            Assert.Equal("2026-03-14 15:07:45.45", first.TimeStamp);   // 3:07:45 pm, 12-hour clock
-            Assert.Equal("2026-03-15 09:30:00.00", results[3].TimeStamp);   // 24-hour clock
+            Assert.Equal("2026-03-14 15:07:45.45", first.TimeStamp);   // 3 pm gives 15
+            Assert.Equal("2026-03-15 12:30:00.00", results[3].TimeStamp);   // a 24-hour time stays
             Assert.Equal(4.13m, results[3].Value);
-            Assert.Equal("2026-03-16 11:58:02.02", results[5].TimeStamp);   // 11:58 am stays
+            Assert.Equal("2026-03-16 00:05:02.02", results[5].TimeStamp);   // 12 am gives 0
         }
 
         [Fact]
