@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web.Script.Serialization;
 using WaterLinkConnectServer.DeviceAPI;
@@ -24,7 +25,7 @@ namespace WLC.Tests
         readonly Process proc;
         readonly int port;
 
-        /// <param name="fileVariable">a stand-in's variable naming a file, written with fileContents</param>
+        /// <param name="fileVariable">a stand-in's variable naming a file, written with fileContents (a FIFO without them)</param>
         public ServiceRun(string meter, string fileVariable = null, string fileContents = null)
         {
             var key = Path.Combine(dir, "registry", "LocalMachine", "software", "allatec", "wlc");
@@ -46,7 +47,8 @@ namespace WLC.Tests
             if (fileVariable != null)
             {
                 psi.EnvironmentVariables[fileVariable] = Path.Combine(dir, fileVariable);
-                File.WriteAllText(Path.Combine(dir, fileVariable), fileContents);
+                if (fileContents == null) Process.Start("mkfifo", Path.Combine(dir, fileVariable)).WaitForExit();
+                else File.WriteAllText(Path.Combine(dir, fileVariable), fileContents);
             }
             proc = Process.Start(psi);
             proc.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
@@ -54,6 +56,11 @@ namespace WLC.Tests
         }
 
         public string Output { get { lock (output) return output.ToString(); } }
+
+        /// <summary>Writes a line to the stand-in's file named by the variable, as `echo line > file` does.</summary>
+        public void Echo(string variable, string line) => File.WriteAllText(Path.Combine(dir, variable), line + "\n");
+
+        public bool WaitForExit(int milliseconds) => proc.WaitForExit(milliseconds);
 
         public (HttpStatusCode Code, string Body) Get(string path)
         {
@@ -196,6 +203,22 @@ namespace WLC.Tests
                 svc.WaitFor(MeterStatus.Ready);
                 var logs = svc.Get<APIActionResponseV2>("v2/log").TestResults;
                 Assert.Contains(logs, r => r.Name == "PH" && r.Value == 7.4m);
+            }
+        }
+
+        [Fact]
+        public void DeviceArrivalReconnectsTheMeterAndStopEndsTheService()
+        {
+            using (var svc = new ServiceRun("spinclassic", "WLC_SCM_EVENTS"))
+            {
+                svc.WaitFor(MeterStatus.Ready);
+                svc.Echo("WLC_SCM_EVENTS", "arrival");
+                const string reconnected = @"\+\+\+ Service Device Message \+\+\+[\s\S]*\+\+ SC Connected";
+                for (int i = 0; i < 40 && !Regex.IsMatch(svc.Output, reconnected); i++) Thread.Sleep(250);
+                Assert.Matches(reconnected, svc.Output);
+                svc.Echo("WLC_SCM_EVENTS", "stop");
+                Assert.True(svc.WaitForExit(20000));
+                Assert.Contains("+++ Service Stop +++", svc.Output);
             }
         }
 
