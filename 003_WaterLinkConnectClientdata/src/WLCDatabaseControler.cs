@@ -9,6 +9,7 @@ namespace WaterLinkConnectClient.data
     public class WLCDatabaseControler
     {
         private string ConnectionString;
+        private static readonly string[] StoredTimestampFormats = { "yyyy-MM-dd HH:mm:ss.fff", "yyyy-MM-dd HH:mm:ss.sss" };
          
         public void SetDBFile(string FilePath = @"\data\WLCDB.sqlite")
         {
@@ -38,12 +39,15 @@ namespace WaterLinkConnectClient.data
                     string sql = "SELECT * FROM TestResult;";
                     using (SQLiteCommand command = new SQLiteCommand(sql, conn))
                     {
-                        SQLiteDataReader reader = command.ExecuteReader();
-                        // The check only passes when at least one row exists, so a freshly created
-                        // empty database reports false.
-                        if (reader is not null && reader.Read())
+                        // The reader is disposed so that the read does not keep the file locked
+                        // against later writes.
+                        using (SQLiteDataReader reader = command.ExecuteReader())
                         {
-                            databaseOK = true;
+                            // The table could be read; a freshly created empty database passes too.
+                            if (reader is not null)
+                            {
+                                databaseOK = true;
+                            }
                         }
                     }
                     conn.Close();
@@ -143,10 +147,10 @@ namespace WaterLinkConnectClient.data
                         };
 
                         string time = Convert.ToString(reader["timestamp"]);
-                        // Parsing must match the exact text written by the insert methods; "sss"
-                        // is seconds repeated, so a stored value like "2024-03-05 14:07:09.09" is
-                        // read back with its seconds field repeated after the dot.
-                        test.Timestamp = DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss.sss", System.Globalization.CultureInfo.CurrentUICulture); ;
+                        // Parsing must match the exact text written by the insert methods, with
+                        // milliseconds after the dot; rows stored earlier repeat the seconds there,
+                        // as in "2024-03-05 14:07:09.09", and are still read.
+                        test.Timestamp = DateTime.ParseExact(time, StoredTimestampFormats, System.Globalization.CultureInfo.CurrentUICulture, System.Globalization.DateTimeStyles.None); ;
 
                         // A NULL value column cannot be converted to decimal, so rows with no
                         // value make the whole query throw.
@@ -288,7 +292,7 @@ namespace WaterLinkConnectClient.data
                     string? timestamp = Convert.ToString(command.ExecuteScalar());
                     if (!string.IsNullOrEmpty(timestamp))
                     {
-                        date = DateTime.ParseExact(timestamp, "yyyy-MM-dd HH:mm:ss.sss", System.Globalization.CultureInfo.CurrentUICulture);
+                        date = DateTime.ParseExact(timestamp, StoredTimestampFormats, System.Globalization.CultureInfo.CurrentUICulture, System.Globalization.DateTimeStyles.None);
                     }
                     else
                     {
@@ -451,7 +455,7 @@ namespace WaterLinkConnectClient.data
                         // This format fixes the stored text that QueryTestResult and GetlatestDate
                         // parse with ParseExact, and ORDER BY on it sorts as text, which matches
                         // time order only because every field is zero-padded from year down.
-                        command.Parameters.AddWithValue("@timestamp", testResult.Timestamp.ToString("yyyy-MM-dd HH:mm:ss.sss"));
+                        command.Parameters.AddWithValue("@timestamp", testResult.Timestamp.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                         command.Parameters.AddWithValue("@meter", Convert.ToString(testResult.Meter) ?? string.Empty);
                         command.Parameters.AddWithValue("@name", testResult.Name ?? string.Empty);
                         // Invariant culture keeps the decimal point as "." whatever the machine
@@ -497,7 +501,7 @@ namespace WaterLinkConnectClient.data
                 using (SQLiteCommand command = new SQLiteCommand(insertTestResult, conn))
                 {
                     command.Parameters.AddWithValue("@location", Result.Location);
-                    command.Parameters.AddWithValue("@timestamp", Result.Timestamp.ToString("yyyy-MM-dd HH:mm:ss.sss"));
+                    command.Parameters.AddWithValue("@timestamp", Result.Timestamp.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                     command.Parameters.AddWithValue("@meter", Convert.ToString(Result.Meter) ?? string.Empty);
                     command.Parameters.AddWithValue("@name", Result.Name ?? string.Empty);
                     command.Parameters.AddWithValue("@value", Convert.ToString(Result.Value, System.Globalization.CultureInfo.InvariantCulture));

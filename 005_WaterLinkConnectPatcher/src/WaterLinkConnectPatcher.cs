@@ -8,6 +8,7 @@ namespace WaterLinkConnectPatcher
     using System.IO;
     using System.Net;
     using System.ServiceProcess;
+    using System.Security.Cryptography;
     using System.Security.Cryptography.X509Certificates;
     using Microsoft.Win32;
 
@@ -52,13 +53,25 @@ namespace WaterLinkConnectPatcher
             if (OptionalUpdates && File.Exists(Path.Combine(downloadPath, "recomended.exe")))
             {
 
-                System.Diagnostics.Process.Start(Path.Combine(downloadPath, "recomended.exe"));
+                StartSigned(Path.Combine(downloadPath, "recomended.exe"));
             }
             else if (File.Exists(Path.Combine(downloadPath, "required.exe")))
             {
 
-                System.Diagnostics.Process.Start(Path.Combine(downloadPath, "required.exe"));
+                StartSigned(Path.Combine(downloadPath, "required.exe"));
             }
+        }
+
+        /// <summary>
+        /// Starts a downloaded installer only when it carries a code signature whose certificate chain is trusted
+        /// </summary>
+        private static void StartSigned(string installer)
+        {
+            if (!new X509Certificate2(X509Certificate.CreateFromSignedFile(installer)).Verify())
+            {
+                throw new CryptographicException(installer + " is not signed by a trusted publisher.");
+            }
+            System.Diagnostics.Process.Start(installer);
         }
    
         public bool CheckForUpdates()
@@ -66,12 +79,12 @@ namespace WaterLinkConnectPatcher
 
             
             var request = (HttpWebRequest)WebRequest.Create(String.Format("http://localhost:{0}/wlc/about/", Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "PORT", 80) ?? 80));
-            var response = (HttpWebResponse)request.GetResponse();
+            using var response = (HttpWebResponse)request.GetResponse();
 
 
 
 
-            var reader = new StreamReader(response.GetResponseStream());
+            using var reader = new StreamReader(response.GetResponseStream());
             var content = reader.ReadToEnd();
 
             var jsDeserializer = new System.Web.Script.Serialization.JavaScriptSerializer();

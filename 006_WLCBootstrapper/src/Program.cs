@@ -117,10 +117,9 @@ namespace WLCBootstrapper
                         else
                         {
                             sc.Stop();
-                            // Stop() does not wait for the Stopped state; the 5 second pause gives
-                            // the service time to stop before Start(). If it is still stopping,
-                            // Start() throws and the empty catch swallows it.
-                            Thread.Sleep(5000);
+                            // Stop() does not wait for the Stopped state, so Start() waits for it;
+                            // a service still stopping would make Start() throw.
+                            sc.WaitForStatus(ServiceControllerStatus.Stopped);
                             sc.Start();
                         }
                     }
@@ -164,9 +163,9 @@ namespace WLCBootstrapper
                         // The quoted /TR value lets the patcher path contain spaces. /SC HOURLY
                         // /MO 6 means every 6 hours.
                         process.StartInfo.Arguments = string.Format("/Create /SC HOURLY /MO 6 /TN WaterLinkConnectUpdate /RL HIGHEST /TR \"\\\"{0}\\\"\"", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WLCPatcherUI.exe"));
-                        // This process is not waited on, so the /Change below may run before the
-                        // task exists.
+                        // The task must exist before the /Change below runs.
                         process.Start();
+                        process.WaitForExit();
 
                     }
                     catch { }

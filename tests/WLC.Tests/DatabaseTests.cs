@@ -85,6 +85,14 @@ namespace WLC.Tests
         }
 
         [Fact]
+        public void CheckDatabase_LeavesTheDatabaseWritable()
+        {
+            Seed();
+            Assert.True(db.CheckDatabase());
+            Assert.Empty(db.InsterTestresults(new List<UI_TestResult> { Result("pH", 7m, "Lake", "Spin", Day1) }));
+        }
+
+        [Fact]
         public void ExportData_WritesRowsOrOneColumnPerTest()
         {
             Seed();

@@ -98,6 +98,8 @@ namespace WLC.Tests
                 Assert.Equal(running, patcher.versionNumber);
                 Assert.Equal("required " + new Version(running.Major + 1, 0), File.ReadAllText(required));
                 Assert.False(File.Exists(Path.Combine(patcher.downloadPath, "recomended.exe")));
+                // The download carries no code signature, so it is not started.
+                Assert.Throws<System.Security.Cryptography.CryptographicException>(() => patcher.ApplyUpdate());
 
                 Publish(running.ToString(), "0.1");
                 Assert.False(patcher.CheckForUpdates());
