@@ -76,6 +76,22 @@ namespace WLC.Tests
 
         public T Get<T>(string path) => new JavaScriptSerializer().Deserialize<T>(Get(path).Body);
 
+        /// <summary>Sends a request and resets the connection at once, as a client that gives up does.</summary>
+        public void Drop(string path)
+        {
+            var bytes = Encoding.ASCII.GetBytes($"GET /wlc/{path} HTTP/1.1\r\nHost: 127.0.0.1:{port}\r\n\r\n");
+            using (var c = new TcpClient("127.0.0.1", port) { LingerState = new LingerOption(true, 0) })
+                c.GetStream().Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>Whether a browser page at http://host:port may read the service's answers.</summary>
+        public bool AllowsPagesOf(string host)
+        {
+            var req = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{port}/wlc/v2/about");
+            req.Headers["Origin"] = $"http://{host}:{port}";
+            using (var res = req.GetResponse()) return res.Headers["Access-Control-Allow-Origin"] == req.Headers["Origin"];
+        }
+
         /// <summary>Polls the meter state (the service may still be starting) until it has the status.</summary>
         public MeterStateV2 WaitFor(MeterStatus status, int seconds = 30)
         {
@@ -128,6 +144,8 @@ namespace WLC.Tests
             Assert.Equal("WaterLink Spin", meter.Name);
             Assert.Equal(MeterStatus.Ready, meter.Status);
             Assert.Contains(meter.WaterTestOptions, o => o.URL == "/watertest?reagent=1,sample=0");
+            Assert.True(svc.AllowsPagesOf("localhost"));
+            Assert.False(svc.AllowsPagesOf("example.com"));
         }
 
         [Fact]
@@ -171,6 +189,7 @@ namespace WLC.Tests
         [Fact]
         public void PrototypeMeasureReturnsTheGridOfReadings()
         {
+            svc.Drop("v2/prototype?measure=true");   // the service answers the next one all the same
             var (code, body) = svc.Get("v2/prototype?measure=true");
             Assert.Equal(HttpStatusCode.OK, code);
             Assert.Contains("\"525\":{\"1\":1000,\"2\":500,", body);

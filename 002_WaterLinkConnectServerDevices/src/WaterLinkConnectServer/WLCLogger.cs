@@ -85,6 +85,11 @@ namespace WaterLinkConnectServer
 
                 // Archives are deleted by creation time, not by the dates in their names.
                 var ArchiveTTLelapsed = DateTime.Now - WLCLogger.ArchiveTTL;
+                // Nothing has been archived yet.
+                if (!Directory.Exists(WLCLogger.ArchiveDirectory))
+                {
+                    return;
+                }
                 foreach (String File in Directory.EnumerateFiles(WLCLogger.ArchiveDirectory))
                 {
                     DateTime Creationtime = System.IO.File.GetCreationTime(File);

@@ -56,7 +56,7 @@ namespace WaterLinkConnectServer
             WLCLogger.FileName = "wlcLog";
             WLCLogger.FileTTL = new TimeSpan(1, 0, 0, 0);
             WLCLogger.ArchiveTTL = new TimeSpan(7, 0, 0, 0);
-            WLCLogger.SupressionLevel = (LogLevel)Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "LOGLEVEL", LogLevel.Monitor);
+            WLCLogger.SupressionLevel = (LogLevel)(Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "LOGLEVEL", LogLevel.Monitor) ?? LogLevel.Monitor);
             AllaTecMeter.Log = WLCServer.Log;
             
 
@@ -210,8 +210,15 @@ namespace WaterLinkConnectServer
 
             byte[] buffer = Encoding.UTF8.GetBytes(xmit);
             response.ContentLength64 = buffer.Length;
-            os.Write(buffer, 0, buffer.Length);
-            os.Close();
+            try
+            {
+                os.Write(buffer, 0, buffer.Length);
+                os.Close();
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex.Message, LogLevel.Error);
+            }
 
             Log.Write(String.Format("<-- FW - {0} - {1} --", DateTime.Now.ToString(), response.StatusCode), LogLevel.Monitor);
             if (0 < ((e.Result as object[])[2] as APIActionResponseV2).Errors.Count)
@@ -239,6 +246,8 @@ namespace WaterLinkConnectServer
             catch (Exception ex)
             {
                 Log.Write(ex.Message, LogLevel.Error);
+                ((e.Argument as object[])[1] as HttpListenerResponse).StatusCode = (int)HttpStatusCode.Conflict;
+                e.Result = new object[] { ((e.Argument as object[])[1] as HttpListenerResponse), ((int)(e.Argument as object[])[2]), new APIActionResponseV2() };
             }
         }
 
@@ -311,8 +320,15 @@ namespace WaterLinkConnectServer
             byte[] buffer = Encoding.UTF8.GetBytes(xmit);
             response.ContentLength64 = buffer.Length;
             var os = response.OutputStream;
-            os.Write(buffer, 0, buffer.Length);
-            os.Close();
+            try
+            {
+                os.Write(buffer, 0, buffer.Length);
+                os.Close();
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex.Message, LogLevel.Error);
+            }
             Log.Write(String.Format("<-- Log - {0} - {1} --", DateTime.Now.ToString(), response.StatusCode), LogLevel.Monitor);
 
             if (0 < ((e.Result as object[])[1] as APIActionResponseV2).Errors.Count)
@@ -327,11 +343,21 @@ namespace WaterLinkConnectServer
         private void MeterGetLogWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             AllaTecMeter meter = ((e.Argument as object[])[0] as AllaTecMeter);
-            APIActionResponseV2 response = meter.GetLog();
-            do
+            APIActionResponseV2 response;
+            try
             {
-                System.Threading.Thread.Sleep(1000);
-            } while (meter.Ping ().Status  == MeterStatus.Busy);
+                response = meter.GetLog();
+                do
+                {
+                    System.Threading.Thread.Sleep(1000);
+                } while (meter.Ping ().Status  == MeterStatus.Busy);
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex.Message, LogLevel.Error);
+                ((e.Argument as object[])[1] as HttpListenerResponse).StatusCode = (int)HttpStatusCode.Conflict;
+                response = new APIActionResponseV2();
+            }
             e.Result = new object[] { ((e.Argument as object[])[1] as HttpListenerResponse), response, (e.Argument as object[])[2] };
         }
 
@@ -359,8 +385,15 @@ namespace WaterLinkConnectServer
 
             byte[] buffer = Encoding.UTF8.GetBytes(xmit);
             response.ContentLength64 = buffer.Length;
-            os.Write(buffer, 0, buffer.Length);
-            os.Close();
+            try
+            {
+                os.Write(buffer, 0, buffer.Length);
+                os.Close();
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex.Message, LogLevel.Error);
+            }
             MeterWatcher.Start();
             Log.Write(String.Format("<-- WT - {0} - {1} --", DateTime.Now.ToString(), response.StatusCode), LogLevel.Monitor);
             Log.Write(String.Format("<-_ WT Data - {0} Water Tests {1} Errors", tRes.TestResults.Count, tRes.Errors.Count), LogLevel.Monitor);
@@ -411,7 +444,11 @@ namespace WaterLinkConnectServer
                 HttpListenerContext context = listener.EndGetContext(result);
                 HttpListenerRequest request = context.Request;
                 HttpListenerResponse response = context.Response;
-                response.AddHeader(@"Access-Control-Allow-Origin", request.Headers["Origin"] ?? string.Empty);
+                // Only pages of the service's own hosts and port may read its answers.
+                Uri origin;
+                bool ownOrigin = Uri.TryCreate(request.Headers["Origin"], UriKind.Absolute, out origin) && origin.Scheme == Uri.UriSchemeHttp
+                    && (origin.Host == @"127.0.0.1" || origin.Host == @"localhost") && origin.Port == request.Url.Port;
+                response.AddHeader(@"Access-Control-Allow-Origin", ownOrigin ? request.Headers["Origin"] : string.Empty);
                 response.AddHeader(@"Access-Control-Allow-Private-Network", "true");
                 response.AddHeader(@"Access-Control-Allow-Methods", "GET, POST, OPTIONS");
                 response.AddHeader(@"Access-Control-Allow-Headers", "*");
@@ -444,7 +481,10 @@ namespace WaterLinkConnectServer
                                     foreach (string param in tmp.Split(','))
                                     {
                                         string[] tmpParam = param.Split('=');
-                                        QueryParams.Add(tmpParam[0], tmpParam[1]);
+                                        if (1 < tmpParam.Length)
+                                        {
+                                            QueryParams.Add(tmpParam[0], tmpParam[1]);
+                                        }
                                     }
                                 }
                                 else
@@ -452,7 +492,10 @@ namespace WaterLinkConnectServer
                                     foreach (string param in tmp.Split('&'))
                                     {
                                         string[] tmpParam = param.Split('=');
-                                        QueryParams.Add(tmpParam[0], tmpParam[1]);
+                                        if (1 < tmpParam.Length)
+                                        {
+                                            QueryParams.Add(tmpParam[0], tmpParam[1]);
+                                        }
                                     }
                                 }
                             }
@@ -681,7 +724,7 @@ namespace WaterLinkConnectServer
                                                 {
                                                     Service = ServiceInfo2,
                                                     Meter = currentState,
-                                                    Options = activeMeter.GetWaterTestOptions("Default")
+                                                    Options = activeMeter?.GetWaterTestOptions("Default")
                                                 };
                                                 resString = serializer.Serialize(masterState);
                                             }
@@ -863,8 +906,17 @@ namespace WaterLinkConnectServer
                 byte[] buffer = Encoding.UTF8.GetBytes(resString);
                 response.ContentLength64 = buffer.Length;
                 var os = response.OutputStream;
-                os.Write(buffer, 0, buffer.Length);
-                os.Close();
+                try
+                {
+                    os.Write(buffer, 0, buffer.Length);
+                    os.Close();
+                }
+                catch (Exception ex)
+                {
+                    // The client has gone; the listener is armed again below all the same.
+                    Log.Write(ex.Message, LogLevel.Error);
+                    Log.Write(ex.StackTrace, LogLevel.Debug);
+                }
 
                 APIListener.BeginGetContext(new AsyncCallback(APIRequest), APIListener);
 
