@@ -2,7 +2,7 @@
  * It emulates one attached meter when WLC_EMULATED_METER=smart3bt: connect callback (15, 0x101),
  * firmware versions, a bootload with progress callbacks and a reboot, and the meter's stored test
  * logs in the TTestLogStruct layout, read from the text file named by WLC_SM3_LOGS, one log a line:
- * name,concentration,unit code,decimals,YYYY-MM-DD hh:mm:ss */
+ * name,concentration,unit code,decimals,YYYY-MM-DD hh:mm:ss[,pm,b24] (a 24-hour clock without pm,b24) */
 #include <pthread.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -57,17 +57,19 @@ int sm3_getTestLogs(void)
     const char *path = getenv("WLC_SM3_LOGS");
     FILE *f = path && attached() ? fopen(path, "r") : NULL;
     char line[256];
-    int y, mo, d, h, mi, s;
+    int y, mo, d, h, mi, s, n;
     numLogs = 0;
     if (!f) return -1;
     while (numLogs < MAXLOGS && fgets(line, sizeof line, f)) {
         TTestLogStruct *l = &logs[numLogs];
         memset(l, 0, sizeof *l);
-        if (sscanf(line, "%39[^,],%f,%hhu,%hhu,%d-%d-%d %d:%d:%d", l->TestName, &l->Concentration,
-                   &l->UnitCode, &l->Decimals, &y, &mo, &d, &h, &mi, &s) != 10) continue;
+        n = sscanf(line, "%39[^,],%f,%hhu,%hhu,%d-%d-%d %d:%d:%d,%hhu,%hhu", l->TestName, &l->Concentration,
+                   &l->UnitCode, &l->Decimals, &y, &mo, &d, &h, &mi, &s, &l->IsPm, &l->Is24HourFormat);
+        if (n != 10 && n != 12) continue;
         l->LogNum = numLogs;
         l->Year = y - 2000; l->Month = mo; l->Day = d;
-        l->Hour = h; l->Minute = mi; l->Second = s; l->Is24HourFormat = 1;
+        l->Hour = h; l->Minute = mi; l->Second = s;
+        if (n == 10) l->Is24HourFormat = 1;
         numLogs++;
     }
     fclose(f);

@@ -202,13 +202,18 @@ namespace WLC.Tests
         public void Smart3BTLogReturnsTheStoredLogsWithTheFirmwaresUnits()
         {
             using (var svc = new ServiceRun("smart3bt", "WLC_SM3_LOGS",
-                "Free Chlorine,1.25,1,2,2024-05-06 14:30:00\npH,7.4,2,1,2024-05-06 14:31:00\n"))
+                "Free Chlorine,1.25,1,2,2024-05-06 14:30:00\npH,7.4,2,1,2024-05-06 12:31:00,0,0\n"))
             {
                 Assert.Equal("3.1", svc.WaitFor(MeterStatus.Ready).CurrentFirmwareString);
                 var logs = svc.Get<APIActionResponseV2>("v2/log").TestResults;
                 Assert.Equal(new[] { "Free Chlorine", "pH" }, logs.Select(r => r.Name));
                 Assert.Equal(new[] { "ppm", "pH" }, logs.Select(r => r.Units));  // unit codes 1, 2 of firmware 3
                 Assert.Equal(7.4m, logs[1].Value);
+                Assert.StartsWith("2024-05-06 00:31:00", logs[1].TimeStamp);  // 12 am of a 12-hour clock
+
+                svc.Drop("v2/log");   // its answer is written while the update below runs
+                Assert.Equal(HttpStatusCode.OK, svc.Get("v2/update/force").Code);
+                svc.WaitFor(MeterStatus.Ready);
             }
         }
 

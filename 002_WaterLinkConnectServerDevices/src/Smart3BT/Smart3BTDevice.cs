@@ -96,14 +96,17 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
 
         /// <summary>
         /// Native callback; it runs on whatever thread the library calls from. Progress is first
-        /// set to the raw cbVal. Branches that call UpdateStatus then overwrite it with a stage
-        /// percentage.
+        /// set to the raw cbVal, except on a connection change (15), which keeps it. Branches that
+        /// call UpdateStatus then overwrite it with a stage percentage.
         /// </summary>
         public static void UpdateTestStatus(int cbCode, int cbVal)
         {
             AllaTecMeter.Log.Write($"SM3 - Start Callback: { StateV2.Status }, { cbCode }, { cbVal }", LogLevel.Debug);
 
-            StateV2.Progress = cbVal;
+            if (15 != cbCode)
+            {
+                StateV2.Progress = cbVal;
+            }
 
             // Progress codes pack the total in bits 8-15 and the current step in bits 0-7. For
             // example, 0x0A05 gives Max 10 and Cur 5, which is 50%.
@@ -372,11 +375,15 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                         IntPtr TestLogPtr = sm3_getTestLogAddress(i);
                         TTestLogStruct TestLog = Marshal.PtrToStructure<TTestLogStruct>(TestLogPtr);
                         int Offset = 0;
-                        // A 12-hour afternoon time is moved to 24-hour form. For example, Hour 3
-                        // with IsPm 1 becomes 15.
+                        // A 12-hour time is moved to 24-hour form. For example, Hour 3 with IsPm 1
+                        // becomes 15, and Hour 12 with IsPm 0 (12 am) becomes 0.
                         if ((0 == TestLog.Is24HourFormat) && (TestLog.Hour < 12) && (TestLog.IsPm == 1))
                         {
                             Offset = 12;
+                        }
+                        else if ((0 == TestLog.Is24HourFormat) && (TestLog.Hour == 12) && (TestLog.IsPm == 0))
+                        {
+                            Offset = -12;
                         }
                         else
                         {
@@ -559,10 +566,11 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                 AllaTecMeter.Log.Write($"^^^ Fimrware After: { StateV2.CurrentFirmwareString } ^^^", LogLevel.Error);
 
                 // Cleared before rebooting so the next connect recomputes state from the new
-                // firmware versions.
+                // firmware versions. OFFLINE is set first, so the reboot's own drop is not taken
+                // for one in the middle of the update.
                 FWUpdatePending = false;
-                sm3_reboot();
                 UpdateStatus(MeterStatus.OFFLINE);
+                sm3_reboot();
             }
 
             return new APIActionResponseV2()

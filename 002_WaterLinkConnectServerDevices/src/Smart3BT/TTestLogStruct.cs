@@ -45,7 +45,7 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
         [MarshalAs(UnmanagedType.U1)]
         public byte Day;
         /// <summary>
-        /// Hour is 0-11 or 0-23, depending on Is24HourFormat. IsPm is read only in 12-hour mode.
+        /// Hour is 1-12 or 0-23, depending on Is24HourFormat. IsPm is read only in 12-hour mode.
         /// </summary>
         [MarshalAs(UnmanagedType.U1)]
         public byte Hour;

@@ -339,9 +339,10 @@ namespace WaterLinkConnectServer.Devices.SpinTouch
                 }
 
                 // Cleared before rebooting so the reconnect recomputes the state from the versions.
+                // OFFLINE is set first, so the reboot's own drop is not taken for one mid-update.
                 FWUpdatePending = false;
-                st_reboot();
                 UpdateStatus(MeterStatus.OFFLINE);
+                st_reboot();
             }
 
             return new APIActionResponseV2()
