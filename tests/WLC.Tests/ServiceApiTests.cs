@@ -76,6 +76,22 @@ namespace WLC.Tests
 
         public T Get<T>(string path) => new JavaScriptSerializer().Deserialize<T>(Get(path).Body);
 
+        /// <summary>Sends a request and resets the connection at once, as a client that gives up does.</summary>
+        public void Drop(string path)
+        {
+            var bytes = Encoding.ASCII.GetBytes($"GET /wlc/{path} HTTP/1.1\r\nHost: 127.0.0.1:{port}\r\n\r\n");
+            using (var c = new TcpClient("127.0.0.1", port) { LingerState = new LingerOption(true, 0) })
+                c.GetStream().Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>Whether a browser page at http://host:port may read the service's answers.</summary>
+        public bool AllowsPagesOf(string host)
+        {
+            var req = (HttpWebRequest)WebRequest.Create($"http://127.0.0.1:{port}/wlc/v2/about");
+            req.Headers["Origin"] = $"http://{host}:{port}";
+            using (var res = req.GetResponse()) return res.Headers["Access-Control-Allow-Origin"] == req.Headers["Origin"];
+        }
+
         /// <summary>Polls the meter state (the service may still be starting) until it has the status.</summary>
         public MeterStateV2 WaitFor(MeterStatus status, int seconds = 30)
         {
@@ -128,6 +144,8 @@ namespace WLC.Tests
             Assert.Equal("WaterLink Spin", meter.Name);
             Assert.Equal(MeterStatus.Ready, meter.Status);
             Assert.Contains(meter.WaterTestOptions, o => o.URL == "/watertest?reagent=1,sample=0");
+            Assert.True(svc.AllowsPagesOf("localhost"));
+            Assert.False(svc.AllowsPagesOf("example.com"));
         }
 
         [Fact]
@@ -171,6 +189,7 @@ namespace WLC.Tests
         [Fact]
         public void PrototypeMeasureReturnsTheGridOfReadings()
         {
+            svc.Drop("v2/prototype?measure=true");   // the service answers the next one all the same
             var (code, body) = svc.Get("v2/prototype?measure=true");
             Assert.Equal(HttpStatusCode.OK, code);
             Assert.Contains("\"525\":{\"1\":1000,\"2\":500,", body);
@@ -183,13 +202,18 @@ namespace WLC.Tests
         public void Smart3BTLogReturnsTheStoredLogsWithTheFirmwaresUnits()
         {
             using (var svc = new ServiceRun("smart3bt", "WLC_SM3_LOGS",
-                "Free Chlorine,1.25,1,2,2024-05-06 14:30:00\npH,7.4,2,1,2024-05-06 14:31:00\n"))
+                "Free Chlorine,1.25,1,2,2024-05-06 14:30:00\npH,7.4,2,1,2024-05-06 12:31:00,0,0\n"))
             {
                 Assert.Equal("3.1", svc.WaitFor(MeterStatus.Ready).CurrentFirmwareString);
                 var logs = svc.Get<APIActionResponseV2>("v2/log").TestResults;
                 Assert.Equal(new[] { "Free Chlorine", "pH" }, logs.Select(r => r.Name));
                 Assert.Equal(new[] { "ppm", "pH" }, logs.Select(r => r.Units));  // unit codes 1, 2 of firmware 3
                 Assert.Equal(7.4m, logs[1].Value);
+                Assert.StartsWith("2024-05-06 00:31:00", logs[1].TimeStamp);  // 12 am of a 12-hour clock
+
+                svc.Drop("v2/log");   // its answer is written while the update below runs
+                Assert.Equal(HttpStatusCode.OK, svc.Get("v2/update/force").Code);
+                svc.WaitFor(MeterStatus.Ready);
             }
         }
 
