@@ -227,7 +227,7 @@ namespace WLC.Tests
                 svc.Get("v2/update");
                 svc.WaitFor(MeterStatus.Ready);
                 var logs = svc.Get<APIActionResponseV2>("v2/log").TestResults;
-                Assert.Equal(new[] { "PH 7.4 2024-05-06 14:30:00.00", "FCL 1.25 2024-05-06 14:30:00.00", "BR 4.5 2024-05-07 09:15:00.00" },
+                Assert.Equal(new[] { "PH 7.4 2024-05-06 14:30:00.000", "FCL 1.25 2024-05-06 14:30:00.000", "BR 4.5 2024-05-07 09:15:00.000" },
                     logs.Select(r => $"{r.Name} {r.Value} {r.TimeStamp}"));
             }
         }

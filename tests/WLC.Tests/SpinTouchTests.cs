@@ -52,10 +52,10 @@ namespace WLC.Tests
             Assert.Equal("FCL", first.Name);
             Assert.Equal(2.5m, first.Value);   // 2.46 stored with one decimal
             Assert.Equal(1, first.Decimals);
-            Assert.Equal("2026-03-14 15:07:45.45", first.TimeStamp);   // 3 pm gives 15
-            Assert.Equal("2026-03-15 12:30:00.00", results[3].TimeStamp);   // a 24-hour time stays
+            Assert.Equal("2026-03-14 15:07:45.000", first.TimeStamp);   // 3 pm gives 15
+            Assert.Equal("2026-03-15 12:30:00.000", results[3].TimeStamp);   // a 24-hour time stays
             Assert.Equal(4.13m, results[3].Value);
-            Assert.Equal("2026-03-16 00:05:02.02", results[5].TimeStamp);   // 12 am gives 0
+            Assert.Equal("2026-03-16 00:05:02.000", results[5].TimeStamp);   // 12 am gives 0
         }
 
         [Fact]

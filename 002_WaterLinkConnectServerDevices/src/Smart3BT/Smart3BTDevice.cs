@@ -120,7 +120,8 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                     break;
 
                 case WLS_CALLBACK_TEST_PROG:
-                    UpdateStatus(MeterStatus.BUSY);
+                    if (Max == 0) Max = 1;
+                    UpdateStatus(MeterStatus.BUSY, ((100 * Cur) / Max));
                     break;
                 // Firmware is the first of three stages, shown as 25/50/75 of the overall
                 // progress. Its per-stage progress is the raw cbVal, not unpacked.
@@ -401,7 +402,7 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                                 Name = new string(TestLog.TestName).Replace("\0", string.Empty),
                                 Value = Math.Round(Convert.ToDecimal(TestLog.Concentration), TestLog.Decimals),
                                 Decimals = Convert.ToInt32(TestLog.Decimals),
-                                TimeStamp = new DateTime(Convert.ToInt32(TestLog.Year) + 2000, Convert.ToInt32(TestLog.Month), Convert.ToInt32(TestLog.Day), Offset + Convert.ToInt32(TestLog.Hour), Convert.ToInt32(TestLog.Minute), Convert.ToInt32(TestLog.Second), DateTimeKind.Local).ToString("yyyy-MM-dd HH:mm:ss.sss"),
+                                TimeStamp = new DateTime(Convert.ToInt32(TestLog.Year) + 2000, Convert.ToInt32(TestLog.Month), Convert.ToInt32(TestLog.Day), Offset + Convert.ToInt32(TestLog.Hour), Convert.ToInt32(TestLog.Minute), Convert.ToInt32(TestLog.Second), DateTimeKind.Local).ToString("yyyy-MM-dd HH:mm:ss.fff"),
                                 State = "="
                             };
 

@@ -272,7 +272,7 @@ namespace WaterLinkConnectServer.Devices.SpinTouch
                         TTestTime Time = Test.TestTime;
                         // A 12-hour time is moved to 24-hour form: 3 pm becomes 15, 12 am 0, 12 pm stays 12.
                         int Hour = (0 == Time.b24) ? (Time.hr % 12) + ((1 == Time.pm) ? 12 : 0) : Time.hr;
-                        string TimeStamp = new DateTime(Time.year + 2000, Time.month, Time.day, Hour, Time.min, Time.sec, DateTimeKind.Local).ToString("yyyy-MM-dd HH:mm:ss.sss");
+                        string TimeStamp = new DateTime(Time.year + 2000, Time.month, Time.day, Hour, Time.min, Time.sec, DateTimeKind.Local).ToString("yyyy-MM-dd HH:mm:ss.fff");
                         for (int r = 0; r < Test.ValidResults; r++)
                         {
                             TTestResult Entry = Test.TestResult[r];

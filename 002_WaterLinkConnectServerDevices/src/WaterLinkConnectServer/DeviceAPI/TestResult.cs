@@ -16,8 +16,8 @@ namespace WaterLinkConnectServer.DeviceAPI
         public string State { get; set; }
         public string Tag { get; set; }
         /// <summary>
-        /// In the form the client parses, "yyyy-MM-dd HH:mm:ss.sss"; the creation time unless the meter gives one.
+        /// In the form the client parses, "yyyy-MM-dd HH:mm:ss.fff"; the creation time unless the meter gives one.
         /// </summary>
-        public string TimeStamp { get; set; } = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.sss");
+        public string TimeStamp { get; set; } = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
     }
 }
