@@ -92,5 +92,15 @@ namespace WLC.Tests
                 "Biguanide Shock SHOCK 18 =",
             }, Run(new Disk402(), 3));
         }
+
+        [Fact]
+        public void CombinedChlorineOfTheWedgeDiscsAndDisc801TakesTheChlorineCode()
+        {
+            // Well 1 darker at 428 and 568 nm, so the first wedge of 501 and 503 reports.
+            File.WriteAllText(ReadingsFile, Readings.Replace("945 ", "100 ").Replace("919 ", "100 "));
+            var disk801 = (SpinDisk)Activator.CreateInstance(typeof(Disk501).Assembly.GetType(typeof(Disk501).Namespace + ".Disk801"));
+            foreach (var disc in new[] { new Disk501(), new Disk503(), disk801 })
+                Assert.Contains(Run(disc, 0), r => r.StartsWith("Combined Cl CHLORINE "));
+        }
     }
 }

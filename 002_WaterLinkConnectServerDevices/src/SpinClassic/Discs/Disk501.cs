@@ -81,7 +81,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 								results.Add(tc0);
 								// Combined chlorine is total minus free; e.g. 2.5 total and 2.0
 								// free gives 0.5.
-								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.FAC_FREE_CHLORINE, Decimals = 2, Value = tc0.Value - fc0.Value, State = "=", Units = "ppm" });
+								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc0.Value - fc0.Value, State = "=", Units = "ppm" });
 								break;
 							case 1:
 								var fc2 = runFCLTest(
@@ -96,7 +96,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 									true, 0);
 								results.Add(fc2);
 								results.Add(tc2);
-								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.FAC_FREE_CHLORINE, Decimals = 2, Value = tc2.Value - fc2.Value, State = "=", Units = "ppm" });
+								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc2.Value - fc2.Value, State = "=", Units = "ppm" });
 								break;
 							case 2:
 								var fc1 = runFCLTest(

@@ -39,7 +39,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 							var tc0 = runTCLTest(4, 11, new[] { -.1969D, 5.0017D, -0.6324D, 0.3939D }, fc0.Value, true, 0);
 							results.Add(fc0);
 							results.Add(tc0);
-							results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.FAC_FREE_CHLORINE, Units = "ppm", State = "=", Value = tc0.Value - fc0.Value, Decimals = 2 });
+							results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tc0.Value - fc0.Value, Decimals = 2 });
 						}
 						break;
 					case 1:
@@ -48,7 +48,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 							var tc2 = runTCLTest(4, 11, new[] { -.1969D, 5.0017D, -0.6324D, 0.3939D }, fc2.Value, true, 0);
 							results.Add(fc2);
 							results.Add(tc2);
-							results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.FAC_FREE_CHLORINE, Units = "ppm", State = "=", Value = tc2.Value - fc2.Value, Decimals = 2 });
+							results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tc2.Value - fc2.Value, Decimals = 2 });
 							break;
 						}
 					case 2:
