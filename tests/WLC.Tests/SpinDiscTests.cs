@@ -102,5 +102,21 @@ namespace WLC.Tests
             foreach (var disc in new[] { new Disk501(), new Disk503(), disk801 })
                 Assert.Contains(Run(disc, 0), r => r.StartsWith("Combined Cl CHLORINE "));
         }
+
+        [Fact]
+        public void SaltAndBorateWellsReadingAsTheBlankGiveNoValueAndKeepTheOtherResults()
+        {
+            // 568 nm well 4 (salt) and 525 nm well 9 (borate) read as the blank well 11.
+            File.WriteAllText(ReadingsFile, Readings.Replace(" 754 ", " 1000 ").Replace(" 492 ", " 1000 "));
+            Assert.Equal(new[]
+            {
+                "Hardness CA_HARD 0 =",
+                "Salt SALT -1 #",
+                "Iron FETOT 0.6 =",
+                "Copper CU 1.3 =",
+                "Stabilizer CYA 31 =",
+                "Borate BOR -1 #",
+            }, Run(new Disk302(), 1).Skip(5).ToArray());
+        }
     }
 }

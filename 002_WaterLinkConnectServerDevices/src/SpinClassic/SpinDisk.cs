@@ -343,11 +343,12 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
 
             // The phenol-red average decides which reading is reported. Below 6.75 the low-range
             // value is used; from 6.75 to 8.0 the average itself; above 8.0 the high-range value.
-            // The result is never clamped and is always flagged "=".
-            results.Value = 6.75 <= avg ?
-                                (8.0 >= avg ?
-                                Convert.ToDecimal(avg) : Convert.ToDecimal(hr))
-                            : Convert.ToDecimal(lr);
+            // A picked reading that is not a number (a 428 absorbance of 0, or the log of a negative
+            // ratio) keeps the placeholder; any other is never clamped and is flagged "=".
+            var picked = 6.75 <= avg ? (8.0 >= avg ? avg : hr) : lr;
+            if (double.IsNaN(picked) || double.IsInfinity(picked))
+                return results;
+            results.Value = Convert.ToDecimal(picked);
 
             results.State = "=";
 
@@ -824,8 +825,10 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             };
 
             // The ratio of the 428 to 525 nm absorbances is the curve input. If the 525 absorbance
-            // is 0, this gives Infinity or NaN, and Convert.ToDecimal then throws.
+            // is 0, this gives Infinity or NaN, and the result keeps its -1 and "#" placeholder.
             double abs = this.abs(this.RawCounts[428][sampleWell], this.RawCounts[428][blankWell]) / this.abs(this.RawCounts[525][sampleWell], this.RawCounts[525][blankWell]);
+            if (double.IsNaN(abs) || double.IsInfinity(abs))
+                return results;
             results.Value = Convert.ToDecimal(this.polly(constants, abs));
 
             if (0 > results.Value)
@@ -865,9 +868,11 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 State = "#"
             };
 
-            // Same ratio approach using 428 over 568 nm, with the same division-by-zero exposure
-            // when the 568 absorbance is 0.
+            // Same ratio approach using 428 over 568 nm; a 568 absorbance of 0 likewise leaves the
+            // placeholder result.
             double abs = this.abs(this.RawCounts[428][sampleWell], this.RawCounts[428][blankWell]) / this.abs(this.RawCounts[568][sampleWell], this.RawCounts[568][blankWell]);
+            if (double.IsNaN(abs) || double.IsInfinity(abs))
+                return results;
             results.Value = Convert.ToDecimal(this.polly(constants, abs));
 
             if (0 > results.Value)
