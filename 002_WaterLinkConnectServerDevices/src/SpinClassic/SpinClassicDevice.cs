@@ -177,9 +177,9 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             switch (cbCode)
             {
                 case WLS_CALLBACK_TEST_DONE:
-                    // Results are read only when cbVal is 0. Any other value goes straight to
-                    // Ready without reading them.
-                    if (cbVal == 0)
+                    // Results are read only when cbVal is 1 (test completed). A stopped test (0)
+                    // goes straight to Ready without reading them.
+                    if (cbVal == 1)
                     {
                         //done - so read results and store them
                         TTestResults x = (TTestResults)Marshal.PtrToStructure(wls_reportTestResults(), typeof(TTestResults));
@@ -206,7 +206,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
 
                 // bootload prog
                 case WLS_CALLBACK_BL_PROG:
-                    UpdateStatus(MeterStatus.Updating);
+                    UpdateStatus(MeterStatus.Updating, cbVal);
                     break;
 
                 // bootload done 
@@ -326,6 +326,10 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             // The state starts Offline before the native callback is registered.
             UpdateStatus(MeterStatus.Offline);
 
+            // The lists exist before the callback is set, as its connection event reads them.
+            Results = new List<TestResult>(10);
+            Errors = new List<ErrorListV2>();
+
             int t = wls_initDevice(Handle.ToInt32());
             // A return of 0 means the callback was accepted.
             int x = wls_setCallBackFunc(callback);     // WlsCallBack
@@ -333,9 +337,6 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             { Log.Write(string.Format("++ SC - Callback Set - Handle: {0} ++", Handle), LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt"); }
             else
             { Log.Write(string.Format("++ SC - Callback Not Set - Code: {0} ++", x), LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt"); }
-
-            Results = new List<TestResult>(10);
-            Errors = new List<ErrorListV2>();
 
             // The position in this list is the Reagent number used by DoWaterTest and by every
             // option Value and URL below. Index 1 is Disk103, 20 is DiskCalCheck and 27 is
