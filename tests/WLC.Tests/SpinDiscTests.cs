@@ -92,5 +92,31 @@ namespace WLC.Tests
                 "Biguanide Shock SHOCK 18 =",
             }, Run(new Disk402(), 3));
         }
+
+        [Fact]
+        public void CombinedChlorineOfTheWedgeDiscsAndDisc801TakesTheChlorineCode()
+        {
+            // Well 1 darker at 428 and 568 nm, so the first wedge of 501 and 503 reports.
+            File.WriteAllText(ReadingsFile, Readings.Replace("945 ", "100 ").Replace("919 ", "100 "));
+            var disk801 = (SpinDisk)Activator.CreateInstance(typeof(Disk501).Assembly.GetType(typeof(Disk501).Namespace + ".Disk801"));
+            foreach (var disc in new[] { new Disk501(), new Disk503(), disk801 })
+                Assert.Contains(Run(disc, 0), r => r.StartsWith("Combined Cl CHLORINE "));
+        }
+
+        [Fact]
+        public void SaltAndBorateWellsReadingAsTheBlankGiveNoValueAndKeepTheOtherResults()
+        {
+            // 568 nm well 4 (salt) and 525 nm well 9 (borate) read as the blank well 11.
+            File.WriteAllText(ReadingsFile, Readings.Replace(" 754 ", " 1000 ").Replace(" 492 ", " 1000 "));
+            Assert.Equal(new[]
+            {
+                "Hardness CA_HARD 0 =",
+                "Salt SALT -1 #",
+                "Iron FETOT 0.6 =",
+                "Copper CU 1.3 =",
+                "Stabilizer CYA 31 =",
+                "Borate BOR -1 #",
+            }, Run(new Disk302(), 1).Skip(5).ToArray());
+        }
     }
 }
