@@ -507,6 +507,7 @@ namespace WaterLinkConnectClient
                                 {
                                     if (!WaterTestFilterPanel.Visible)
                                         WaterTestFilterPanel.Visible = true;
+                                    WatertestOptionPanel.Visible = true;
                                     UpdateTags(WaterTestFilterBox.Items, SeviceInfo.Meter.WaterTestOptions);
                                     // A filter text that is no longer among the current tags is
                                     // cleared, so the list falls back to all options. Empty text
@@ -529,6 +530,7 @@ namespace WaterLinkConnectClient
                                 }
                                 else
                                 {
+                                    WatertestOptionPanel.Visible = true;
                                     UpdateList(WaterTestOptionBox.Items, SeviceInfo.Meter.WaterTestOptions, string.Empty);
                                     WaterTestExecuteButton.Text = "Start Water Test";
                                     WaterTestExecuteButton.Enabled = true;
@@ -547,6 +549,7 @@ namespace WaterLinkConnectClient
                                 {
                                     if (!LogFilterPanel.Visible)
                                         LogFilterPanel.Visible = true;
+                                    LogOptionPanel.Visible = true;
                                     UpdateTags(LogFilterBox.Items, SeviceInfo.Meter.LogOptions);
                                     if (!LogFilterBox.Items.Contains(LogFilterBox.Text))
                                     {
@@ -567,6 +570,7 @@ namespace WaterLinkConnectClient
                                 else
                                 {
 
+                                    LogOptionPanel.Visible = true;
                                     UpdateList(LogOptionBox.Items, SeviceInfo.Meter.LogOptions, string.Empty);
                                     LogExecuteButton.Text = "Get Log";
                                     LogExecuteButton.Enabled = true;
@@ -582,8 +586,9 @@ namespace WaterLinkConnectClient
                                     CalPanel.Visible = true;
                                 if (5 < SeviceInfo.Meter.CalibrateOptions.Count)
                                 {
-                                    if (CalPanel.Visible)
-                                        CalPanel.Visible = true;
+                                    if (!CalFilterPanel.Visible)
+                                        CalFilterPanel.Visible = true;
+                                    CalOptionPanel.Visible = true;
                                     
                                     UpdateTags(FilterCalibrationBox.Items, SeviceInfo.Meter.CalibrateOptions);
                                     if (!FilterCalibrationBox.Items.Contains(FilterCalibrationBox.Text))
@@ -606,8 +611,9 @@ namespace WaterLinkConnectClient
                                 }
                                 else
                                 {
+                                    CalOptionPanel.Visible = true;
                                     UpdateList(CalOptionBox.Items, SeviceInfo.Meter.CalibrateOptions, string.Empty );
-                                    CalExecuteButton.Text = "Get Log";
+                                    CalExecuteButton.Text = "Calibrate Meter";
                                     CalExecuteButton.Enabled = true;
                                     CalFilterPanel.Visible = false;
                                 }

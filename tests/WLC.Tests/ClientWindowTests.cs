@@ -46,6 +46,32 @@ namespace WLC.Tests
             Assert.Equal(baseDir + @"Data\WLCDB.sqlite", ClientSettings.Default.DatabaseFile);
         }
 
+        private static void Poll(Form1 form, int options)
+        {
+            List<APIOptionV2> list = Enumerable.Range(0, options).Select(i => new APIOptionV2 { Name = "Test " + i, URL = "/watertest?reagent=" + i }).ToList();
+            ServiceStateV2 state = new ServiceStateV2 { Meter = new MeterStateV2 { Name = "Meter", Status = MeterStatus.Ready, WaterTestOptions = list, LogOptions = list, CalibrateOptions = list } };
+            form.GetType().GetMethod("ServiceInfoWorker_RunWorkerCompleted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, new System.ComponentModel.RunWorkerCompletedEventArgs(state, null, false) });
+        }
+
+        [Fact]
+        public void StatusPollShowsTheOptionListsWhenAOneOptionMeterIsReplacedByOneWithSeveral()
+        {
+            ClientSettings.Default.DatabaseFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "WLCDB.sqlite");
+            using (Form1 form = new Form1())
+            {
+                form.Show();
+                ((Timer)Field(form, "TestStatusCheckTimer")).Stop();
+                Poll(form, 1);
+                Assert.False(((Panel)Field(form, "WatertestOptionPanel")).Visible);
+
+                Poll(form, 3);
+                Assert.True(((Panel)Field(form, "WatertestOptionPanel")).Visible);
+                Assert.True(((Panel)Field(form, "LogOptionPanel")).Visible);
+                Assert.True(((Panel)Field(form, "CalOptionPanel")).Visible);
+                Assert.Equal(3, ((ComboBox)Field(form, "WaterTestOptionBox")).Items.Count);
+            }
+        }
+
         private static APIActionResponseV2 Response(DateTime when) => new APIActionResponseV2
         {
             Errors = new List<ErrorListV2>
