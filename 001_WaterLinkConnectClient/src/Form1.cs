@@ -120,7 +120,7 @@ namespace WaterLinkConnectClient
         {
             try
             {
-                if (e.Result != null && !e.Cancelled)
+                if (!e.Cancelled && e.Result != null)
                 {
                     // LocationBox.Text is read when the test completes, not when it started. If
                     // the user never typed a location, it still holds the reminder text set by
