@@ -98,6 +98,7 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 string json = sr.ReadToEnd();
+                sr.Close();
                 System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                 if (System.Net.HttpStatusCode.OK != response.StatusCode)
                 {
@@ -110,7 +111,6 @@ namespace WaterLinkConnectClient
                     e.Result = serializer.Deserialize<APIActionResponseV2>(json);
                 }
 
-                sr.Close();
                 response.Close();
             }
             catch {}
@@ -327,10 +327,10 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 string json = sr.ReadToEnd();
-                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-                e.Result = serializer.Deserialize<APIActionResponseV2>(json);
                 sr.Close();
                 response.Close();
+                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+                e.Result = serializer.Deserialize<APIActionResponseV2>(json);
             }
             catch { }
         }
@@ -403,10 +403,10 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 string json = sr.ReadToEnd();
-                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-                e.Result = serializer.Deserialize<ServiceStateV2>(json);
                 sr.Close();
                 response.Close();
+                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+                e.Result = serializer.Deserialize<ServiceStateV2>(json);
             }
             catch
             {
