@@ -217,7 +217,7 @@ namespace WaterLinkConnectClient
                     firmwareUpdateWorker.RunWorkerAsync(this);
                 }
                 // The button is disabled even when the worker was already busy. The status poll
-                // re-enables it (see ServiceInfoWorker_RunWorkerCompleted).
+                // (see ServiceInfoWorker_RunWorkerCompleted) or a failed request re-enables it.
                 FirmwareUpdateButton.Enabled = false;
 
             }
@@ -298,7 +298,7 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebRequest r = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(ServiceURL + @"update/");
 
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
- 
+                response.Close();
             }
             catch (Exception )
             {
@@ -377,6 +377,14 @@ namespace WaterLinkConnectClient
 
         private void firmwareUpdateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failed or timed-out request is told to the user, and the button is enabled again
+            // so the update can be retried.
+            if (e.Result is WaterLinkConnectServer.DeviceAPI.MeterState)
+            {
+                FirmwareUpdateButton.Enabled = true;
+                MessageBox.Show("Unable to update the meter firmware.");
+                return;
+            }
             // SeviceInfo is the snapshot from the last poll, not a fresh query. The next poll
             // rewrites these labels in its own format.
             CurentFimrwareCompleteLabel.Text = string.Format("Current Firmware Version: {0}", SeviceInfo.Meter.CurrentFirmwareString);
