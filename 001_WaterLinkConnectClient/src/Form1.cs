@@ -963,13 +963,14 @@ namespace WaterLinkConnectClient
         {
             Form1 parent = e.Argument as Form1;
             // Waits 5 s before checking the service, then starts it only if it is not already
-            // running.
+            // running and waits up to 30 s for it to report Running.
             System.Threading.Thread.Sleep(5000);
             using (System.ServiceProcess.ServiceController s = new System.ServiceProcess.ServiceController("WaterLinkConnect"))
             {
                 if (System.ServiceProcess.ServiceControllerStatus.Running != s.Status)
                 {
                     s.Start();
+                    s.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 }
                 e.Result = s.Status;
             }
@@ -977,9 +978,9 @@ namespace WaterLinkConnectClient
 
         private void StartServiceWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // If the service is not running, the start button is shown so the user can retry. The
-            // status timer is restarted either way if it had stopped.
-            if ((System.ServiceProcess.ServiceControllerStatus)e.Result != System.ServiceProcess.ServiceControllerStatus.Running)
+            // If the service could not be started or is not running, the start button is shown so
+            // the user can retry. The status timer is restarted either way if it had stopped.
+            if (null != e.Error || (System.ServiceProcess.ServiceControllerStatus)e.Result != System.ServiceProcess.ServiceControllerStatus.Running)
             {
                 StartServiceButton.Visible = true;
             }
