@@ -1114,8 +1114,10 @@ namespace WaterLinkConnectClient
                     // access then throws, and the catch turns the click into a no-op.
                     calVerb = string.Format("{0}{1}", ServiceURL, (CalOptionBox.SelectedItem as WLCTypes.Server.V2.APIOptionV2).URL);
                 }
-                CalMeterWizard dlg = new CalMeterWizard(calVerb);
-                dlg.ShowDialog();
+                using (CalMeterWizard dlg = new CalMeterWizard(calVerb))
+                {
+                    dlg.ShowDialog();
+                }
             }
             catch
             {

@@ -256,6 +256,8 @@ namespace WaterLinkConnectClient
             RadPrintPreviewDialog dialog = new RadPrintPreviewDialog();
             dialog.Document = radPrintDocument;
             dialog.ShowDialog();
+            dialog.Dispose();
+            radPrintDocument.Dispose();
         }
     }
 }
