@@ -98,6 +98,7 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 string json = sr.ReadToEnd();
+                sr.Close();
                 System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                 if (System.Net.HttpStatusCode.OK != response.StatusCode)
                 {
@@ -110,7 +111,6 @@ namespace WaterLinkConnectClient
                     e.Result = serializer.Deserialize<APIActionResponseV2>(json);
                 }
 
-                sr.Close();
                 response.Close();
             }
             catch {}
@@ -120,7 +120,7 @@ namespace WaterLinkConnectClient
         {
             try
             {
-                if (e.Result != null && !e.Cancelled)
+                if (!e.Cancelled && e.Result != null)
                 {
                     // LocationBox.Text is read when the test completes, not when it started. If
                     // the user never typed a location, it still holds the reminder text set by
@@ -217,7 +217,7 @@ namespace WaterLinkConnectClient
                     firmwareUpdateWorker.RunWorkerAsync(this);
                 }
                 // The button is disabled even when the worker was already busy. The status poll
-                // re-enables it (see ServiceInfoWorker_RunWorkerCompleted).
+                // (see ServiceInfoWorker_RunWorkerCompleted) or a failed request re-enables it.
                 FirmwareUpdateButton.Enabled = false;
 
             }
@@ -298,7 +298,7 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebRequest r = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(ServiceURL + @"update/");
 
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
- 
+                response.Close();
             }
             catch (Exception )
             {
@@ -327,10 +327,10 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 string json = sr.ReadToEnd();
-                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-                e.Result = serializer.Deserialize<APIActionResponseV2>(json);
                 sr.Close();
                 response.Close();
+                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+                e.Result = serializer.Deserialize<APIActionResponseV2>(json);
             }
             catch { }
         }
@@ -377,6 +377,14 @@ namespace WaterLinkConnectClient
 
         private void firmwareUpdateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A failed or timed-out request is told to the user, and the button is enabled again
+            // so the update can be retried.
+            if (e.Result is WaterLinkConnectServer.DeviceAPI.MeterState)
+            {
+                FirmwareUpdateButton.Enabled = true;
+                MessageBox.Show("Unable to update the meter firmware.");
+                return;
+            }
             // SeviceInfo is the snapshot from the last poll, not a fresh query. The next poll
             // rewrites these labels in its own format.
             CurentFimrwareCompleteLabel.Text = string.Format("Current Firmware Version: {0}", SeviceInfo.Meter.CurrentFirmwareString);
@@ -403,10 +411,10 @@ namespace WaterLinkConnectClient
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
                 string json = sr.ReadToEnd();
-                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-                e.Result = serializer.Deserialize<ServiceStateV2>(json);
                 sr.Close();
                 response.Close();
+                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+                e.Result = serializer.Deserialize<ServiceStateV2>(json);
             }
             catch
             {
@@ -507,6 +515,7 @@ namespace WaterLinkConnectClient
                                 {
                                     if (!WaterTestFilterPanel.Visible)
                                         WaterTestFilterPanel.Visible = true;
+                                    WatertestOptionPanel.Visible = true;
                                     UpdateTags(WaterTestFilterBox.Items, SeviceInfo.Meter.WaterTestOptions);
                                     // A filter text that is no longer among the current tags is
                                     // cleared, so the list falls back to all options. Empty text
@@ -529,6 +538,7 @@ namespace WaterLinkConnectClient
                                 }
                                 else
                                 {
+                                    WatertestOptionPanel.Visible = true;
                                     UpdateList(WaterTestOptionBox.Items, SeviceInfo.Meter.WaterTestOptions, string.Empty);
                                     WaterTestExecuteButton.Text = "Start Water Test";
                                     WaterTestExecuteButton.Enabled = true;
@@ -547,6 +557,7 @@ namespace WaterLinkConnectClient
                                 {
                                     if (!LogFilterPanel.Visible)
                                         LogFilterPanel.Visible = true;
+                                    LogOptionPanel.Visible = true;
                                     UpdateTags(LogFilterBox.Items, SeviceInfo.Meter.LogOptions);
                                     if (!LogFilterBox.Items.Contains(LogFilterBox.Text))
                                     {
@@ -567,6 +578,7 @@ namespace WaterLinkConnectClient
                                 else
                                 {
 
+                                    LogOptionPanel.Visible = true;
                                     UpdateList(LogOptionBox.Items, SeviceInfo.Meter.LogOptions, string.Empty);
                                     LogExecuteButton.Text = "Get Log";
                                     LogExecuteButton.Enabled = true;
@@ -582,8 +594,9 @@ namespace WaterLinkConnectClient
                                     CalPanel.Visible = true;
                                 if (5 < SeviceInfo.Meter.CalibrateOptions.Count)
                                 {
-                                    if (CalPanel.Visible)
-                                        CalPanel.Visible = true;
+                                    if (!CalFilterPanel.Visible)
+                                        CalFilterPanel.Visible = true;
+                                    CalOptionPanel.Visible = true;
                                     
                                     UpdateTags(FilterCalibrationBox.Items, SeviceInfo.Meter.CalibrateOptions);
                                     if (!FilterCalibrationBox.Items.Contains(FilterCalibrationBox.Text))
@@ -606,8 +619,9 @@ namespace WaterLinkConnectClient
                                 }
                                 else
                                 {
+                                    CalOptionPanel.Visible = true;
                                     UpdateList(CalOptionBox.Items, SeviceInfo.Meter.CalibrateOptions, string.Empty );
-                                    CalExecuteButton.Text = "Get Log";
+                                    CalExecuteButton.Text = "Calibrate Meter";
                                     CalExecuteButton.Enabled = true;
                                     CalFilterPanel.Visible = false;
                                 }
@@ -949,13 +963,14 @@ namespace WaterLinkConnectClient
         {
             Form1 parent = e.Argument as Form1;
             // Waits 5 s before checking the service, then starts it only if it is not already
-            // running.
+            // running and waits up to 30 s for it to report Running.
             System.Threading.Thread.Sleep(5000);
             using (System.ServiceProcess.ServiceController s = new System.ServiceProcess.ServiceController("WaterLinkConnect"))
             {
                 if (System.ServiceProcess.ServiceControllerStatus.Running != s.Status)
                 {
                     s.Start();
+                    s.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 }
                 e.Result = s.Status;
             }
@@ -963,9 +978,9 @@ namespace WaterLinkConnectClient
 
         private void StartServiceWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // If the service is not running, the start button is shown so the user can retry. The
-            // status timer is restarted either way if it had stopped.
-            if ((System.ServiceProcess.ServiceControllerStatus)e.Result != System.ServiceProcess.ServiceControllerStatus.Running)
+            // If the service could not be started or is not running, the start button is shown so
+            // the user can retry. The status timer is restarted either way if it had stopped.
+            if (null != e.Error || (System.ServiceProcess.ServiceControllerStatus)e.Result != System.ServiceProcess.ServiceControllerStatus.Running)
             {
                 StartServiceButton.Visible = true;
             }
@@ -1099,8 +1114,10 @@ namespace WaterLinkConnectClient
                     // access then throws, and the catch turns the click into a no-op.
                     calVerb = string.Format("{0}{1}", ServiceURL, (CalOptionBox.SelectedItem as WLCTypes.Server.V2.APIOptionV2).URL);
                 }
-                CalMeterWizard dlg = new CalMeterWizard(calVerb);
-                dlg.ShowDialog();
+                using (CalMeterWizard dlg = new CalMeterWizard(calVerb))
+                {
+                    dlg.ShowDialog();
+                }
             }
             catch
             {
