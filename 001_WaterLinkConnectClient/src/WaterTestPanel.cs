@@ -149,7 +149,7 @@ namespace WaterLinkConnectClient
                     Name = result.Name,
                     Value = result.Value,
                     Units = result.Units,
-                    Timestamp = DateTime.ParseExact(result.TimeStamp, "yyyy-MM-dd HH:mm:ss.sss", System.Globalization.CultureInfo.CurrentUICulture),
+                    Timestamp = DateTime.ParseExact(result.TimeStamp, "yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.CurrentUICulture),
                     State = Convert.ToString(result.State),
                     Location = resultLoc,
                     Meter = meter

@@ -120,8 +120,8 @@ namespace WLC.Tests
             {
                 TestResults = new List<TestResult>
                 {
-                    new TestResult { Name = "pH", Value = 7.4m, Units = "", State = "=", TimeStamp = "2024-05-03 08:30:15.15" },
-                    new TestResult { Name = "Alkalinity", Value = 90m, Units = "ppm", State = "=", TimeStamp = "2024-05-03 08:30:15.15" },
+                    new TestResult { Name = "pH", Value = 7.4m, Units = "", State = "=", TimeStamp = "2024-05-03 08:30:15.000" },
+                    new TestResult { Name = "Alkalinity", Value = 90m, Units = "ppm", State = "=", TimeStamp = "2024-05-03 08:30:15.000" },
                 }
             };
 

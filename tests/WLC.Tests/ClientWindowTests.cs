@@ -83,8 +83,8 @@ namespace WLC.Tests
             },
             TestResults = new List<TestResult>
             {
-                new TestResult { Name = "Free Chlorine", Value = 1.5m, Units = "ppm", State = "=", TimeStamp = when.ToString("yyyy-MM-dd HH:mm:ss.sss") },
-                new TestResult { Name = "pH", Value = 7.4m, Units = "", State = "=", Tag = "Spa", TimeStamp = when.ToString("yyyy-MM-dd HH:mm:ss.sss") },
+                new TestResult { Name = "Free Chlorine", Value = 1.5m, Units = "ppm", State = "=", TimeStamp = when.ToString("yyyy-MM-dd HH:mm:ss.fff") },
+                new TestResult { Name = "pH", Value = 7.4m, Units = "", State = "=", Tag = "Spa", TimeStamp = when.ToString("yyyy-MM-dd HH:mm:ss.fff") },
             }
         };
 
@@ -94,7 +94,7 @@ namespace WLC.Tests
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".sqlite");
             WLCDatabaseControler db = new WLCDatabaseControler(file);
             db.CreateDatabse(file);
-            DateTime when = new DateTime(2024, 5, 6, 7, 8, 9);
+            DateTime when = new DateTime(2024, 5, 6, 7, 8, 9, 250);
             Panel queue = new Panel();
 
             WaterTestPanel panel = new WaterTestPanel(db, Response(when), "Pool", "Spin Classic");
