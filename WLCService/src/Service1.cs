@@ -31,8 +31,8 @@ namespace WLCService
         public const int SERVICE_CONTROL_SHUTDOWN = 0x00000005;
         public const int SERVICE_CONTROL_DEVICEEVENT = 0x0000000B;
 
-        public const int DBT_DEVICEARRIVAL = 0x8000;  // DBT_DEVICEARRIVAL
-        public const int DBT_DEVICEREMOVECOMPLETE = 0x8004;  // DBT_DEVICEREMOVECOMPLETE
+        public const int DBT_DEVICEARRIVAL = 0x8000;
+        public const int DBT_DEVICEREMOVECOMPLETE = 0x8004;
 
         string logDir { get; set; }
         string arciveDir { get; set; }
