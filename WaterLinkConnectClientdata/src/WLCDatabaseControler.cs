@@ -150,7 +150,7 @@ namespace WaterLinkConnectClient.data
                         // Parsing must match the exact text written by the insert methods, with
                         // milliseconds after the dot; rows stored earlier repeat the seconds there,
                         // as in "2024-03-05 14:07:09.09", and are still read.
-                        test.Timestamp = DateTime.ParseExact(time, StoredTimestampFormats, System.Globalization.CultureInfo.CurrentUICulture, System.Globalization.DateTimeStyles.None); ;
+                        test.Timestamp = DateTime.ParseExact(time, StoredTimestampFormats, System.Globalization.CultureInfo.CurrentUICulture, System.Globalization.DateTimeStyles.None);
 
                         // A NULL value column cannot be converted to decimal, so rows with no
                         // value make the whole query throw.
@@ -187,7 +187,7 @@ namespace WaterLinkConnectClient.data
                     while (reader.Read())
                     {
                         Locations.Add(Convert.ToString(reader["location"]));
-                    };
+                    }
                 }
                 conn.Close();
             }
@@ -212,7 +212,7 @@ namespace WaterLinkConnectClient.data
                     while (reader.Read())
                     {
                         Meters.Add(Convert.ToString(reader["meter"]));
-                    };
+                    }
                 }
                 conn.Close();
             }
@@ -237,7 +237,7 @@ namespace WaterLinkConnectClient.data
                     while (reader.Read())
                     {
                         TestNames.Add(Convert.ToString(reader["name"]));
-                    };
+                    }
                 }
                 conn.Close();
             }
