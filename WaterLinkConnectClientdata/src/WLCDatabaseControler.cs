@@ -456,7 +456,7 @@ namespace WaterLinkConnectClient.data
                         // parse with ParseExact, and ORDER BY on it sorts as text, which matches
                         // time order only because every field is zero-padded from year down.
                         command.Parameters.AddWithValue("@timestamp", testResult.Timestamp.ToString("yyyy-MM-dd HH:mm:ss.fff"));
-                        command.Parameters.AddWithValue("@meter", Convert.ToString(testResult.Meter) ?? string.Empty);
+                        command.Parameters.AddWithValue("@meter", testResult.Meter ?? string.Empty);
                         command.Parameters.AddWithValue("@name", testResult.Name ?? string.Empty);
                         // Invariant culture keeps the decimal point as "." whatever the machine
                         // locale, so the REAL column does not receive a comma-separated number.
@@ -502,7 +502,7 @@ namespace WaterLinkConnectClient.data
                 {
                     command.Parameters.AddWithValue("@location", Result.Location);
                     command.Parameters.AddWithValue("@timestamp", Result.Timestamp.ToString("yyyy-MM-dd HH:mm:ss.fff"));
-                    command.Parameters.AddWithValue("@meter", Convert.ToString(Result.Meter) ?? string.Empty);
+                    command.Parameters.AddWithValue("@meter", Result.Meter ?? string.Empty);
                     command.Parameters.AddWithValue("@name", Result.Name ?? string.Empty);
                     command.Parameters.AddWithValue("@value", Convert.ToString(Result.Value, System.Globalization.CultureInfo.InvariantCulture));
                     command.Parameters.AddWithValue("@units", Result.Units ?? string.Empty);
