@@ -8,7 +8,7 @@ namespace WaterLinkConnectClient.data.Models
     public class UI_TestResult
     {
         /// <summary>
-        /// Stored as text in a fixed format, so precision beyond seconds is not kept.
+        /// Stored as text in a fixed format, to the millisecond.
         /// </summary>
         public DateTime Timestamp { get; set; }
         public string Name { get; set; }
