@@ -1,5 +1,3 @@
-#pragma warning disable CS0108 // Member hides inherited member; missing new keyword
-
 namespace WaterLinkConnectPatcher
 {
     using System;
@@ -78,8 +76,8 @@ namespace WaterLinkConnectPatcher
         {
 
             
-            var request = (HttpWebRequest)WebRequest.Create(String.Format("http://localhost:{0}/wlc/about/", Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "PORT", 80) ?? 80));
-            using var response = (HttpWebResponse)request.GetResponse();
+            var request = WebRequest.Create(String.Format("http://localhost:{0}/wlc/about/", Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\ALLATEC\WLC", "PORT", 80) ?? 80));
+            using var response = request.GetResponse();
 
 
 
