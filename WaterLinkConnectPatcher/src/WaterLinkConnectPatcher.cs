@@ -101,10 +101,10 @@ namespace WaterLinkConnectPatcher
                     File.Delete(Path.Combine(downloadPath, "required.exe"));
                     File.Delete(Path.Combine(downloadPath, "recomended.exe"));
                 }
-                using (StreamReader reader2 = new StreamReader(WebRequest.Create(updateServer).GetResponse().GetResponseStream()))
+                using (StreamReader manifestReader = new StreamReader(WebRequest.Create(updateServer).GetResponse().GetResponseStream()))
                 {
 
-                    Manifest Updates = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Manifest>(reader2.ReadToEnd());
+                    Manifest Updates = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Manifest>(manifestReader.ReadToEnd());
                     using (WebClient Client = new WebClient())
                     {
                         if (versionNumber < Version.Parse(Updates.required.version))
