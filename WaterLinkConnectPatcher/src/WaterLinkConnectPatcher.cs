@@ -117,9 +117,7 @@ namespace WaterLinkConnectPatcher
                         }
                     }
                 }
-                bool File1 = File.Exists(Path.Combine(downloadPath, "required.exe"));
-                bool File2 = File.Exists(Path.Combine(downloadPath, "recomended.exe"));
-                return File1 | File2;
+                return File.Exists(Path.Combine(downloadPath, "required.exe")) | File.Exists(Path.Combine(downloadPath, "recomended.exe"));
             }
             else
             {
