@@ -22,70 +22,70 @@ namespace WLCBootstrapper
                 if (!args.Contains("-drivers"))
                 {
                     var os = Environment.OSVersion;
-                    Process process = new Process();
-                    process.StartInfo.Arguments = "/SW /SE";
+                    Process wlsInstaller = new Process();
+                    wlsInstaller.StartInfo.Arguments = "/SW /SE";
 
                     // Version 6.0 selects the Vista driver folder; every other version, including
                     // later ones, uses the XP-Win7 folder.
                     if((os.Version.Major == 6 && os.Version.Minor == 0))
                     {
-                        process.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
-                        process.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
+                        wlsInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
+                        wlsInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
                     }
                     else
                     {
-                        process.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\XP-Win7\\Driver";
-                        process.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\XP-Win7\\Driver";
+                        wlsInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\XP-Win7\\Driver";
+                        wlsInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\XP-Win7\\Driver";
                     }
                     
                     // The installer is chosen by the bitness of the OS, not of this process, so a
                     // 32-bit build on 64-bit Windows still runs Install64.exe.
                     if(Environment.Is64BitOperatingSystem)
-                        process.StartInfo.FileName += "\\Install64.exe";
+                        wlsInstaller.StartInfo.FileName += "\\Install64.exe";
                     else
-                        process.StartInfo.FileName += "\\Install86.exe";
+                        wlsInstaller.StartInfo.FileName += "\\Install86.exe";
 
-                    process.Start();
+                    wlsInstaller.Start();
                     // Each installer is waited on before the next one starts, so the installers
                     // never run concurrently.
-                    process.WaitForExit();
+                    wlsInstaller.WaitForExit();
 
-                    Process process1 = new Process();
-                    process1.StartInfo.Arguments = "/SW /SE";
+                    Process spinTouchInstaller = new Process();
+                    spinTouchInstaller.StartInfo.Arguments = "/SW /SE";
 
                     if ((os.Version.Major == 6 && os.Version.Minor == 0))
                     {
-                        process1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
-                        process1.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
+                        spinTouchInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
+                        spinTouchInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
                     }
                     else
                     {
-                        process1.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\XP-Win7\\Driver";
-                        process1.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\XP-Win7\\Driver";
+                        spinTouchInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\XP-Win7\\Driver";
+                        spinTouchInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\XP-Win7\\Driver";
                     }
 
                     if (Environment.Is64BitOperatingSystem)
-                        process1.StartInfo.FileName += "\\Install64.exe";
+                        spinTouchInstaller.StartInfo.FileName += "\\Install64.exe";
                     else
-                        process1.StartInfo.FileName += "\\Install86.exe";
+                        spinTouchInstaller.StartInfo.FileName += "\\Install86.exe";
 
-                    process1.Start();
-                    process1.WaitForExit();
+                    spinTouchInstaller.Start();
+                    spinTouchInstaller.WaitForExit();
 
                     // This driver has a single folder for all Windows versions; only the bitness
                     // choice applies.
-                    Process process2 = new Process();
-                    process2.StartInfo.Arguments = "/SW /SE";
-                    process2.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\Smart3BT\\Driver";
-                    process2.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\Smart3BT\\Driver";
+                    Process smart3BTInstaller = new Process();
+                    smart3BTInstaller.StartInfo.Arguments = "/SW /SE";
+                    smart3BTInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\Smart3BT\\Driver";
+                    smart3BTInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\Smart3BT\\Driver";
 
                     if (Environment.Is64BitOperatingSystem)
-                        process2.StartInfo.FileName += "\\Install64.exe";
+                        smart3BTInstaller.StartInfo.FileName += "\\Install64.exe";
                     else
-                        process2.StartInfo.FileName += "\\Install86.exe";
+                        smart3BTInstaller.StartInfo.FileName += "\\Install86.exe";
 
-                    process2.Start();
-                    process2.WaitForExit();
+                    smart3BTInstaller.Start();
+                    smart3BTInstaller.WaitForExit();
                     
 
                 }
