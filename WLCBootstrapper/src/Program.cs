@@ -27,7 +27,7 @@ namespace WLCBootstrapper
 
                     // Version 6.0 selects the Vista driver folder; every other version, including
                     // later ones, uses the XP-Win7 folder.
-                    if((os.Version.Major == 6 && os.Version.Minor == 0))
+                    if(os.Version.Major == 6 && os.Version.Minor == 0)
                     {
                         wlsInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
                         wlsInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\WLS\\Vista\\Driver";
@@ -53,7 +53,7 @@ namespace WLCBootstrapper
                     Process spinTouchInstaller = new Process();
                     spinTouchInstaller.StartInfo.Arguments = "/SW /SE";
 
-                    if ((os.Version.Major == 6 && os.Version.Minor == 0))
+                    if (os.Version.Major == 6 && os.Version.Minor == 0)
                     {
                         spinTouchInstaller.StartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
                         spinTouchInstaller.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\Drivers\\SpinTouch\\Vista\\Driver";
@@ -179,7 +179,7 @@ namespace WLCBootstrapper
                         process.StartInfo.FileName = "schtasks.exe";
                         // /RI 360 is a repetition interval in minutes: 360 / 60 = 6 hours, the
                         // same spacing as /MO 6 above.
-                        process.StartInfo.Arguments = string.Format("/Change /RI 360 /TN WaterLinkConnectUpdate"); // 360 = 6 stundait
+                        process.StartInfo.Arguments = "/Change /RI 360 /TN WaterLinkConnectUpdate";
                         process.Start();
                     }
                     catch { }
