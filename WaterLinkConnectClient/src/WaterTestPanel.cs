@@ -150,7 +150,7 @@ namespace WaterLinkConnectClient
                     Value = result.Value,
                     Units = result.Units,
                     Timestamp = DateTime.ParseExact(result.TimeStamp, "yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.CurrentUICulture),
-                    State = Convert.ToString(result.State),
+                    State = result.State,
                     Location = resultLoc,
                     Meter = meter
                 });
