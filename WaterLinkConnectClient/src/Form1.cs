@@ -961,7 +961,6 @@ namespace WaterLinkConnectClient
 
         private void StartServiceWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            Form1 parent = e.Argument as Form1;
             // Waits 5 s before checking the service, then starts it only if it is not already
             // running and waits up to 30 s for it to report Running.
             System.Threading.Thread.Sleep(5000);
@@ -1016,7 +1015,7 @@ namespace WaterLinkConnectClient
                 r.Timeout = 500;
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
-                string json = sr.ReadToEnd();
+                sr.ReadToEnd();
                 sr.Close();
                 response.Close();
             }
@@ -1036,7 +1035,7 @@ namespace WaterLinkConnectClient
                 r.Timeout = 500;
                 System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)r.GetResponse();
                 StreamReader sr = new StreamReader(response.GetResponseStream());
-                string json = sr.ReadToEnd();
+                sr.ReadToEnd();
                 sr.Close();
                 response.Close();
             }
