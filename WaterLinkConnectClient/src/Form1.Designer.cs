@@ -484,7 +484,7 @@ namespace WaterLinkConnectClient
             this.FirmwareUpdateButton.ForeColor = System.Drawing.Color.White;
             this.FirmwareUpdateButton.Name = "FirmwareUpdateButton";
             this.FirmwareUpdateButton.UseVisualStyleBackColor = false;
-            this.FirmwareUpdateButton.Click += new System.EventHandler(this.button3_Click);
+            this.FirmwareUpdateButton.Click += new System.EventHandler(this.FirmwareUpdateButton_Click);
             // 
             // WaterTestPanel
             // 
@@ -772,7 +772,7 @@ namespace WaterLinkConnectClient
             this.StartServiceButton.ForeColor = System.Drawing.Color.White;
             this.StartServiceButton.Name = "StartServiceButton";
             this.StartServiceButton.UseVisualStyleBackColor = false;
-            this.StartServiceButton.Click += new System.EventHandler(this.button4_Click);
+            this.StartServiceButton.Click += new System.EventHandler(this.StartServiceButton_Click);
             // 
             // ErrorTitle
             // 

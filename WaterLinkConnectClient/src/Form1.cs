@@ -207,7 +207,7 @@ namespace WaterLinkConnectClient
             }
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void FirmwareUpdateButton_Click(object sender, EventArgs e)
         {
 
             try
@@ -225,7 +225,7 @@ namespace WaterLinkConnectClient
             
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void StartServiceButton_Click(object sender, EventArgs e)
         {
 
 
