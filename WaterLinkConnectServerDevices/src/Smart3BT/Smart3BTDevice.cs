@@ -147,10 +147,10 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                 case 15:
 
                     IntPtr FWArrayPointer = sm3_rptBootloadVersions();
-                    MasrhlerNonsese FWArray = (MasrhlerNonsese)Marshal.PtrToStructure(FWArrayPointer, typeof(MasrhlerNonsese));
+                    BootloadVersions FWArray = (BootloadVersions)Marshal.PtrToStructure(FWArrayPointer, typeof(BootloadVersions));
                     // Only the first of the three bootload versions is used as the bundled
                     // firmware.
-                    StateV2.AvailFirmware = FWArray.Array[0];
+                    StateV2.AvailFirmware = FWArray.Versions[0];
                     StateV2.CurrentFirmware = sm3_rptFWVersion();
 
                     // 0x101 is the connected value. Any other value is treated as a disconnect.
