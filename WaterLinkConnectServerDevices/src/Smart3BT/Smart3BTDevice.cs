@@ -450,10 +450,10 @@ namespace WaterLinkConnectServer.Devices.Smart3BT
                                             case 11:
                                                 Result.Units = "NTRU";
                                                 break;
-                                            case var myCase when myCase == 12:
+                                            case 12:
                                                 Result.Units = "FNRU";
                                                 break;
-                                            case var myCase1 when myCase1 == 13:
+                                            case 13:
                                                 Result.Units = "NULL";
                                                 break;
                                         }
