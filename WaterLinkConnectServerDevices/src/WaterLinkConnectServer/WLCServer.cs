@@ -41,7 +41,7 @@ namespace WaterLinkConnectServer
         private String logPath;
         private System.Timers.Timer MeterWatcher;
         private MeterStateV2 mState;
-        private ServiceData ServiceInfo2 { get; set; }
+        private ServiceData ServiceInfo { get; set; }
         private List<String> ComPorts;
 
         public static IntPtr ServiceHandle { get; set; }
@@ -60,7 +60,7 @@ namespace WaterLinkConnectServer
             AllaTecMeter.Log = WLCServer.Log;
             
 
-            ServiceInfo2 = new ServiceData()
+            ServiceInfo = new ServiceData()
             {
                 ServiceVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(),
                 ApiVersion = "1.0",
@@ -722,7 +722,7 @@ namespace WaterLinkConnectServer
                                             {
                                                 var masterState = new MasterState()
                                                 {
-                                                    Service = ServiceInfo2,
+                                                    Service = ServiceInfo,
                                                     Meter = currentState,
                                                     Options = activeMeter?.GetWaterTestOptions("Default")
                                                 };
