@@ -235,12 +235,12 @@ namespace WaterLinkConnectServer
             try
             {
                 APIActionResponseV2 response = activeMeter.UpdateDevice(((WLCTypes.Server.FWType)(e.Argument as Object[])[3]));
-                bool updateOver;
+                bool updating;
                 do
                 {
                     System.Threading.Thread.Sleep(500);
-                    updateOver = MeterStatus.Updating == mState.Status || mState.Status == MeterStatus.Init;
-                } while (updateOver);
+                    updating = MeterStatus.Updating == mState.Status || mState.Status == MeterStatus.Init;
+                } while (updating);
                 e.Result = new object[] { ((e.Argument as object[])[1] as HttpListenerResponse), ((int)(e.Argument as object[])[2]), response };
             }
             catch (Exception ex)
