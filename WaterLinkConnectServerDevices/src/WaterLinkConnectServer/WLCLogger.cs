@@ -41,10 +41,10 @@ namespace WaterLinkConnectServer
 
         private void PurgeTimer_Elapsed(Object sender, ElapsedEventArgs e)
         {
-            this.PuegeArcghive();
+            this.PurgeArchive();
         }
 
-        public void PuegeArcghive()
+        public void PurgeArchive()
         {
             try
             {
