@@ -122,7 +122,7 @@ namespace WaterLinkConnectServer
                 var os = response.OutputStream;
                 string xmit = string.Empty;
 
-                switch (((int)(e.Result as object[])[1]))
+                switch ((int)(e.Result as object[])[1])
                 {
                     default:
                         {
@@ -194,7 +194,7 @@ namespace WaterLinkConnectServer
             var os = response.OutputStream;
             string xmit = string.Empty;
 
-            switch (((int)(e.Result as object[])[1]))
+            switch ((int)(e.Result as object[])[1])
             {
                 default:
                     {
@@ -234,20 +234,20 @@ namespace WaterLinkConnectServer
         {
             try
             {
-                APIActionResponseV2 response = activeMeter.UpdateDevice(((WLCTypes.Server.FWType)(e.Argument as Object[])[3]));
+                APIActionResponseV2 response = activeMeter.UpdateDevice((WLCTypes.Server.FWType)(e.Argument as Object[])[3]);
                 bool updating;
                 do
                 {
                     System.Threading.Thread.Sleep(500);
                     updating = MeterStatus.Updating == mState.Status || mState.Status == MeterStatus.Init;
                 } while (updating);
-                e.Result = new object[] { ((e.Argument as object[])[1] as HttpListenerResponse), ((int)(e.Argument as object[])[2]), response };
+                e.Result = new object[] { (e.Argument as object[])[1] as HttpListenerResponse, (int)(e.Argument as object[])[2], response };
             }
             catch (Exception ex)
             {
                 Log.Write(ex.Message, LogLevel.Error);
                 ((e.Argument as object[])[1] as HttpListenerResponse).StatusCode = (int)HttpStatusCode.Conflict;
-                e.Result = new object[] { ((e.Argument as object[])[1] as HttpListenerResponse), ((int)(e.Argument as object[])[2]), new APIActionResponseV2() };
+                e.Result = new object[] { (e.Argument as object[])[1] as HttpListenerResponse, (int)(e.Argument as object[])[2], new APIActionResponseV2() };
             }
         }
 
@@ -304,7 +304,7 @@ namespace WaterLinkConnectServer
             var response = (e.Result as object[])[0] as HttpListenerResponse;
             var serializer = new JavaScriptSerializer();
             string xmit;
-            switch (((int)(e.Result as object[])[2]))
+            switch ((int)(e.Result as object[])[2])
             {
                 default:
                     {
@@ -342,7 +342,7 @@ namespace WaterLinkConnectServer
 
         private void MeterGetLogWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            AllaTecMeter meter = ((e.Argument as object[])[0] as AllaTecMeter);
+            AllaTecMeter meter = (e.Argument as object[])[0] as AllaTecMeter;
             APIActionResponseV2 response;
             try
             {
@@ -358,7 +358,7 @@ namespace WaterLinkConnectServer
                 ((e.Argument as object[])[1] as HttpListenerResponse).StatusCode = (int)HttpStatusCode.Conflict;
                 response = new APIActionResponseV2();
             }
-            e.Result = new object[] { ((e.Argument as object[])[1] as HttpListenerResponse), response, (e.Argument as object[])[2] };
+            e.Result = new object[] { (e.Argument as object[])[1] as HttpListenerResponse, response, (e.Argument as object[])[2] };
         }
 
         private void MeterRunTestWroker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -369,7 +369,7 @@ namespace WaterLinkConnectServer
             var os = response.OutputStream;
             string xmit;
             var tRes = (e.Result as object[])[2] as APIActionResponseV2;
-            switch (((int)(e.Result as object[])[1]))
+            switch ((int)(e.Result as object[])[1])
             {
                 default:
                     {
@@ -893,7 +893,7 @@ namespace WaterLinkConnectServer
                         }
                         else
                         {
-                            response.StatusCode = (int)(HttpStatusCode.NotImplemented);
+                            response.StatusCode = (int)HttpStatusCode.NotImplemented;
                         }
                     }
                 }
@@ -901,7 +901,7 @@ namespace WaterLinkConnectServer
                 {
                     Log.Write(ex.Message, LogLevel.Error);
                     Log.Write(ex.StackTrace, LogLevel.Debug);
-                    response.StatusCode = (int)(HttpStatusCode.InternalServerError);
+                    response.StatusCode = (int)HttpStatusCode.InternalServerError;
                 }
                 byte[] buffer = Encoding.UTF8.GetBytes(resString);
                 response.ContentLength64 = buffer.Length;
