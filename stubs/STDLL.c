@@ -5,7 +5,7 @@
  * The meter holds its firmware and fill (font, text, image) versions, and flashes the newer
  * bundled ones with progress callbacks; a reboot drops and reconnects it. Callback codes: 3/6/7/8
  * progress (firmware, fonts, texts, images), 15 connection change (0x101 connected), 16
- * plug-and-play registration. Its stored tests, in the TTestRecord layout, are read at init from the
+ * plug-and-play registration. Its stored tests, in the _Test layout, are read at init from the
  * text file named by WLC_ST_LOGS, one test a line (up to 12 results):
  *   YYYY-MM-DD hh:mm:ss,pm,b24,disc,sample,type,value,decimals[,type,value,decimals...]
  * A scan's 72 readings (rows 390, 525, 428, 568, 470, 635 nm x 12 wells) are read from the file
@@ -33,7 +33,7 @@ typedef struct __attribute__((packed)) {
     TTestTime TestTime;
     uint8_t ValidResults, DiscType, Sanitizer;
     uint32_t endsig;
-} TTestRecord;
+} _Test;
 typedef struct { int32_t Fonts, Texts, Images, BGFonts, BGTexts, BGImages; } TSpinTouchFillVersions;
 typedef struct { uint16_t row390[12], row525[12], row428[12], row568[12], row470[12], row635[12]; } TouchFullSingle;
 
@@ -48,7 +48,7 @@ static struct {
     int fw;
     TSpinTouchFillVersions fill;
     uint8_t eeprom[ee_NULL][2];   /* each setting as low and high byte */
-    TTestRecord log[MAX_LOGS];
+    _Test log[MAX_LOGS];
 } meter;
 static int meter_made;
 /* The bundled images this library would flash. */
@@ -57,7 +57,7 @@ static TSpinTouchFillVersions bundled_fill = { 7, 5, 9, 0, 0, 0 };
 
 static volatile st_callback callback;
 static int attached;
-static TTestRecord host_log[MAX_LOGS];   /* copies read by st_getTestLogs */
+static _Test host_log[MAX_LOGS];   /* copies read by st_getTestLogs */
 static int host_count;
 static TSpinTouchFillVersions fill_report;
 static TouchFullSingle scan;
@@ -97,7 +97,7 @@ static void read_tests(void)
     char line[512];
     int n = 0;
     while (f && n < MAX_LOGS && fgets(line, sizeof line, f)) {
-        TTestRecord *r = &meter.log[n];
+        _Test *r = &meter.log[n];
         TTestTime *t = &r->TestTime;
         int year, used, k = 0;
         float value;
@@ -180,7 +180,7 @@ int st_getTestLogs(void)
     return host_count;
 }
 
-TTestRecord *st_getTestLogAddress(int lognum)
+_Test *st_getTestLogAddress(int lognum)
 {
     return (lognum >= 0 && lognum < host_count) ? &host_log[lognum] : NULL;
 }

@@ -268,7 +268,7 @@ namespace WaterLinkConnectServer.Devices.SpinTouch
                 {
                     try
                     {
-                        TTestRecord Test = Marshal.PtrToStructure<TTestRecord>(st_getTestLogAddress(i));
+                        _Test Test = Marshal.PtrToStructure<_Test>(st_getTestLogAddress(i));
                         TTestTime Time = Test.TestTime;
                         // A 12-hour time is moved to 24-hour form: 3 pm becomes 15, 12 am 0, 12 pm stays 12.
                         int Hour = (0 == Time.b24) ? (Time.hr % 12) + ((1 == Time.pm) ? 12 : 0) : Time.hr;

@@ -7,7 +7,7 @@ namespace WaterLinkConnectServer.Devices.SpinTouch
     /// Pack = 1 removes padding, so the offsets match the device record byte for byte.
     /// </summary>
     [StructLayout (LayoutKind.Sequential, Pack = 1)]
-    struct TTestRecord
+    struct _Test
     {					
         /// <summary>
         /// Start and end signatures mark the record bounds on the device.
