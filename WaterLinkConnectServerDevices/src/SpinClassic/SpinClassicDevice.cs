@@ -182,8 +182,8 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                     if (cbVal == 1)
                     {
                         //done - so read results and store them
-                        TTestResults x = (TTestResults)Marshal.PtrToStructure(wls_reportTestResults(), typeof(TTestResults));
-                        foreach (Tresults tr in x.results)
+                        TTestResults testResults = (TTestResults)Marshal.PtrToStructure(wls_reportTestResults(), typeof(TTestResults));
+                        foreach (Tresults tr in testResults.results)
                         {
                             // Entries with a null name, or a name that converts to an empty
                             // string, are skipped. Only named entries become results.
@@ -330,13 +330,13 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             Results = new List<TestResult>(10);
             Errors = new List<ErrorListV2>();
 
-            int t = wls_initDevice(Handle.ToInt32());
+            wls_initDevice(Handle.ToInt32());
             // A return of 0 means the callback was accepted.
-            int x = wls_setCallBackFunc(callback);     // WlsCallBack
-            if (x == 0)
+            int callbackResult = wls_setCallBackFunc(callback);     // WlsCallBack
+            if (callbackResult == 0)
             { Log.Write(string.Format("++ SC - Callback Set - Handle: {0} ++", Handle), LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt"); }
             else
-            { Log.Write(string.Format("++ SC - Callback Not Set - Code: {0} ++", x), LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt"); }
+            { Log.Write(string.Format("++ SC - Callback Not Set - Code: {0} ++", callbackResult), LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt"); }
 
             // The position in this list is the Reagent number used by DoWaterTest and by every
             // option Value and URL below. Index 1 is Disk103, 20 is DiskCalCheck and 27 is
@@ -403,7 +403,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                     Log.Write("### SC - State Set - Ready ##", LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt");
                     // The non-short-circuit | evaluates both sides. Neither side has effects, so
                     // it behaves like ||.
-                    if (((int)StateV2.Status != (int)MeterStatus.Offline) | IsConnectionEvent)
+                    if ((StateV2.Status != MeterStatus.Offline) | IsConnectionEvent)
                     {
                         StateV2.WaterTestOptions = SpinClassicDevice.WaterTestOptionsV2;
 
@@ -427,7 +427,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 case MeterStatus.RequiresUpdate:
                     Log.Write("### SC - State Set - RequiresUpdate ##", LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt");
                     //Special case... Update Pending
-                    if (((int)StateV2.Status != (int)MeterStatus.Offline) | IsConnectionEvent)
+                    if ((StateV2.Status != MeterStatus.Offline) | IsConnectionEvent)
                     {
                         //If connected to old FW and firmware supports these - then the correct functions are these
                         StateV2.WaterTestOptions = SpinClassicDevice.NullWaterTestOptionsV2;
@@ -447,7 +447,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                     //Offline state... Everything defauts to NULL.
                     Log.Write("### SC - State Set - Offline ##", LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt");
                     // Going offline during a test flags the cancel and records a disconnect error.
-                    if ((int)MeterStatus.Busy == (int)StateV2.Status)
+                    if (MeterStatus.Busy == StateV2.Status)
                     {
                         CancelTestPending = true;
                         Errors.Add(new ErrorListV2 { Timestamp = DateTime.Now.ToString(), Source = 1, Code = 11, Details = "Meter disconnected.", Severity = SeverityLevel.Error });
@@ -471,7 +471,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 case MeterStatus.Busy:
                     Log.Write("### SC - State Set - Busy ##", LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt");
                     //Special case... This should never be triggered during any situation other than an actual series test
-                    if (((int)MeterStatus.Offline != (int)StateV2.Status))
+                    if (MeterStatus.Offline != StateV2.Status)
                     {
                         StateV2.WaterTestOptions = SpinClassicDevice.NullWaterTestOptionsV2;
                         StateV2.LogOptions = SpinClassicDevice.NullLogOptionsV2;
@@ -488,7 +488,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 case MeterStatus.Updating:
                     Log.Write("### SC - State Set - Updating ##", LogLevel.Monitor, true, "yyyy-MM-dd__hh-mm-ss_tt");
                     //Special case... This should never be triggered during any situation other than an actual firmware update
-                    if (((int)MeterStatus.Offline != (int)StateV2.Status))
+                    if (MeterStatus.Offline != StateV2.Status)
                     {
                         StateV2.WaterTestOptions = SpinClassicDevice.NullWaterTestOptionsV2;
                         StateV2.LogOptions = SpinClassicDevice.NullLogOptionsV2;
@@ -1012,16 +1012,16 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 if (DB.led428 > 1000 && DB.led525 > 1000 && DB.led568 > 1000 && DB.led635 > 1000)
                 {
                     if (rval[428][12] > 100 && rval[428][11] < (0.85 * DB.led428))
-                    { rval[428][11] = (int)DB.led428; }
+                    { rval[428][11] = DB.led428; }
 
                     if (rval[525][12] > 100 && rval[525][11] < (0.85 * DB.led525))
-                    { rval[525][11] = (int)DB.led525; }
+                    { rval[525][11] = DB.led525; }
 
                     if (rval[568][12] > 100 && rval[568][11] < (0.85 * DB.led568))
-                    { rval[568][11] = (int)DB.led568; }
+                    { rval[568][11] = DB.led568; }
 
                     if (rval[635][12] > 100 && rval[635][11] < (0.85 * DB.led635))
-                    { rval[635][11] = (int)DB.led635; }
+                    { rval[635][11] = DB.led635; }
                 }
 
                 //StringBuilder implementation for serialization 
