@@ -12,11 +12,11 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
         public WLSResult()
         { }
 
-        public WLSResult(Tresults obj)
+        public WLSResult(Tresults meterResult)
         {
             // A blank gets the same "#" and -1 placeholder that SpinDisk results start with, and
             // no name.
-            if (obj.testType == TTestConstants.BLANK)
+            if (meterResult.testType == TTestConstants.BLANK)
             {
                 this.State = "#";
                 this.Value = -1;
@@ -27,7 +27,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 State = "=";
                 // A test type not listed here leaves FactorCode, Name and Units unset and Decimals
                 // at its default. It still gets a value and the "=" flag.
-                switch (obj.testType)
+                switch (meterResult.testType)
                 {
                     case TTestConstants.FCL:
                         FactorCode = TestFactorCode.FCL;
@@ -118,7 +118,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
                 }
                 // The meter value is rounded to the decimals chosen above. For example, 1.236 for
                 // Free Cl becomes 1.24, and 7.46 for pH becomes 7.5.
-                this.Value = System.Math.Round(System.Convert.ToDecimal(obj.measValue), this.Decimals);
+                this.Value = System.Math.Round(System.Convert.ToDecimal(meterResult.measValue), this.Decimals);
             }
         }
     }
