@@ -500,21 +500,21 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
 
             // This variable holds the ppm from the curve, not an absorbance. Step corrections are
             // added to it next.
-            double abs = this.polly(constants, this.abs(this.RawCounts[635][sampleWell], this.RawCounts[635][blankWell]));
+            double ppm = this.polly(constants, this.abs(this.RawCounts[635][sampleWell], this.RawCounts[635][blankWell]));
             // The fixed amount added depends on the 5 ppm band the curve result falls in. The
             // bands 0 to 25 add 2, 4, 6, 8 and 10. The bands 25 to 45 add 8, 6, 4 and 2 going
             // upward. A result of 45 or more, or below 0, is left unchanged. For example, 12
             // becomes 18 and 42 becomes 44.
-            results.Value = abs >= 40 && abs < 45 ? Convert.ToDecimal(abs + 2) :
-                                            (abs >= 35 && abs < 40) ? Convert.ToDecimal(abs + 4) :
-                                                (abs >= 30 && abs < 35) ? Convert.ToDecimal(abs + 6) :
-                                                    (abs >= 25 && abs < 30) ? Convert.ToDecimal(abs + 8) :
-                                                        (abs >= 0 && abs < 5) ? Convert.ToDecimal(abs + 2) :
-                                                            (abs >= 5 && abs < 10) ? Convert.ToDecimal(abs + 4) :
-                                                                (abs >= 10 && abs < 15) ? Convert.ToDecimal(abs + 6) :
-                                                                    (abs >= 15 && abs < 20) ? Convert.ToDecimal(abs + 8) :
-                                                                        (abs >= 20 && abs < 25) ? Convert.ToDecimal(abs + 10) :
-                                                                            Convert.ToDecimal(abs);
+            results.Value = ppm >= 40 && ppm < 45 ? Convert.ToDecimal(ppm + 2) :
+                                            (ppm >= 35 && ppm < 40) ? Convert.ToDecimal(ppm + 4) :
+                                                (ppm >= 30 && ppm < 35) ? Convert.ToDecimal(ppm + 6) :
+                                                    (ppm >= 25 && ppm < 30) ? Convert.ToDecimal(ppm + 8) :
+                                                        (ppm >= 0 && ppm < 5) ? Convert.ToDecimal(ppm + 2) :
+                                                            (ppm >= 5 && ppm < 10) ? Convert.ToDecimal(ppm + 4) :
+                                                                (ppm >= 10 && ppm < 15) ? Convert.ToDecimal(ppm + 6) :
+                                                                    (ppm >= 15 && ppm < 20) ? Convert.ToDecimal(ppm + 8) :
+                                                                        (ppm >= 20 && ppm < 25) ? Convert.ToDecimal(ppm + 10) :
+                                                                            Convert.ToDecimal(ppm);
 
             if (0 > results.Value)
             {
@@ -1010,7 +1010,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             // The high-range reading wins whenever it is above 400, and is flagged "+" only above
             // 1200. Otherwise the low-range value is used while it stays under 450. Beyond that
             // the high-range value is reported with "+".
-            if ((decimal)(400.0) < hr)
+            if ((decimal)400.0 < hr)
             {
                 if ((decimal)1200.0 < hr)
                 {
@@ -1064,8 +1064,8 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             // The 568 nm absorbance is scaled by alkalinity before the curve is applied. The
             // result is then capped at the total hardness passed in, so magnesium never exceeds
             // it.
-            double abs = this.polly(constants, (this.abs(this.RawCounts[568][sampleWell], this.RawCounts[568][blankWell]) * ALK));
-            results.Value = Convert.ToDecimal(Math.Min(abs, HARD));
+            double ppm = this.polly(constants, (this.abs(this.RawCounts[568][sampleWell], this.RawCounts[568][blankWell]) * ALK));
+            results.Value = Convert.ToDecimal(Math.Min(ppm, HARD));
             if (0 > results.Value)
             {
                 results.Value = 0;
