@@ -12,7 +12,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
     /// </summary>
     public struct Wedge
     {
-        public double A428A548 { get; set; }
+        public double A428A568 { get; set; }
 
         public double A635 { get; set; }
     }

@@ -34,7 +34,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// Wedge i reads channels 4i+1 to 4i+3, with 4i+4 passed beside each; e.g.
 					// wedge 1 uses channels 5, 6, 7 and 8.
-					wedges[i].A428A548 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
+					wedges[i].A428A568 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
 
 					wedges[i].A635 = abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]);
 				}
@@ -56,7 +56,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 					// A wedge is reported only when its 428+568 sum rose past 0.8, or its 635
 					// reading fell below 0.15 while the baseline sum was already above 0.8;
 					// otherwise it yields nothing.
-					if (wedges[i].A428A548 < .8 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .8 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A548 > 0.8)
+					if (wedges[i].A428A568 < .8 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .8 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A568 > 0.8)
 					{
 						var tr = new TestResult();
 

@@ -33,7 +33,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// Channel layout per wedge: 4i+1 pH, 4i+2 free, 4i+3 total, 4i+4 passed beside
 					// each reading.
-					wedges[i].A428A548 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
+					wedges[i].A428A568 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
 
 					wedges[i].A635 = abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]);
 				}
@@ -54,7 +54,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// The wedge reports only if its 428+568 sum crossed 0.9 upward, or 635 dropped
 					// below 0.15 with a baseline sum already above 0.9.
-					if (wedges[i].A428A548 < 0.9 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .9 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A548 > 0.9)
+					if (wedges[i].A428A568 < 0.9 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .9 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A568 > 0.9)
 					{
 						var tr = new TestResult();
 

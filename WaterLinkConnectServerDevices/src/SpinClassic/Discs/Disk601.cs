@@ -32,7 +32,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 
 				for (var i = 0; i < wedges.Length; i++)
 				{
-					wedges[i].A428A548 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
+					wedges[i].A428A568 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
 
 					wedges[i].A635 = abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]);
 				}
@@ -53,7 +53,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// Results are produced only for wedges whose absorbance crossed the 0.8 or
 					// 0.15 limits between the two scans.
-					if (wedges[i].A428A548 < .8 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .8 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A548 > 0.8)
+					if (wedges[i].A428A568 < .8 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .8 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A568 > 0.8)
 					{
 						var pHData = new Dictionary<int, double[]>(4)
 						{

@@ -31,7 +31,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 
 				for (var i = 0; i < wedges.Length; i++)
 				{
-					wedges[i].A428A548 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
+					wedges[i].A428A568 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
 
 					wedges[i].A635 = abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]);
 				}
@@ -52,7 +52,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// A wedge reports only when the 428+568 sum crosses 0.9 upward, or 635 falls
 					// below 0.15 with the baseline above 0.9.
-					if (wedges[i].A428A548 < 0.9 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .9 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A548 > 0.9)
+					if (wedges[i].A428A568 < 0.9 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .9 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A568 > 0.9)
 					{
 						var pHData = new Dictionary<int, double[]>(4)
 						{
