@@ -51,7 +51,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                         results.Add(new DeviceAPI.TestResult
                         {
                             Name = "Combined Cl",
-                            FactorCode = (TestFactorCode)4,
+                            FactorCode = TestFactorCode.CHLORINE,
                             Units = "ppm",
                             State = "=",
                             Value = (FreshwaterTotalCl.Value - FreshwaterFreeCl.Value),
@@ -67,7 +67,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                         results.Add(new DeviceAPI.TestResult
                         {
                             Name = "Combined Cl",
-                            FactorCode = (TestFactorCode)4,
+                            FactorCode = TestFactorCode.CHLORINE,
                             Units = "ppm",
                             State = "=",
                             Value = (PoolTotalCl.Value - PoolFreeCl.Value),

@@ -49,7 +49,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                         results.Add(new DeviceAPI.TestResult
                         {
                             Name = "Combined Cl",
-                            FactorCode = (TestFactorCode)4,
+                            FactorCode = TestFactorCode.CHLORINE,
                             Units = "ppm",
                             State = "=",
                             Value = (FreshwaterTotalCl.Value - FreshwaterFreeCl.Value),
@@ -65,7 +65,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                         results.Add(new DeviceAPI.TestResult
                         {
                             Name = "Combined Cl",
-                            FactorCode = (TestFactorCode)4,
+                            FactorCode = TestFactorCode.CHLORINE,
                             Units = "ppm",
                             State = "=",
                             Value = (PoolTotalCl.Value - PoolFreeCl.Value),
