@@ -43,9 +43,9 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                             TestResult fclResult = runFCLTest(2, 11, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false);
                             // Total chlorine takes the free chlorine value, so free chlorine must
                             // be computed first.
-                            TestResult combinedLiquidChlorine = runTCLTest(6, 11, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, fclResult.Value, true);
+                            TestResult tclResult = runTCLTest(6, 11, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, fclResult.Value, true);
                             results.Add(fclResult);
-                            results.Add(combinedLiquidChlorine);
+                            results.Add(tclResult);
 
 
                         }
@@ -53,9 +53,9 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                     case 1:
                         {
                             TestResult fclResult = runFCLTest(2, 11, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false);
-                            TestResult combinedLiquidChlorine = runTCLTest(6, 11, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, fclResult.Value, true);
+                            TestResult tclResult = runTCLTest(6, 11, new double[] { -0.03803, 4.0811, 0.0889, 0.19548 }, fclResult.Value, true);
                             results.Add(fclResult);
-                            results.Add(combinedLiquidChlorine);
+                            results.Add(tclResult);
                         }
                         break;
                     case 2:

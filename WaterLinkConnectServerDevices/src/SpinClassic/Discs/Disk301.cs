@@ -39,26 +39,26 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                     case 0:
                         {
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false);
-                            // The total chlorine result is held in fclResult and free chlorine in
+                            // The total chlorine result is held in tclResult and free chlorine in
                             // flResult. The derived value below depends on that.
-                            TestResult fclResult = runTCLTest(6, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
+                            TestResult tclResult = runTCLTest(6, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
                             results.Add(flResult);
-                            results.Add(fclResult);
+                            results.Add(tclResult);
 
                             // Combined chlorine is total minus free, for example 2.50 - 1.80 =
                             // 0.70 ppm. It is not clamped, so a total below free gives a negative
                             // value.
-                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = fclResult.Value - flResult.Value, Decimals = 2 });
+                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tclResult.Value - flResult.Value, Decimals = 2 });
                         }
                         break;
                     case 1:
                         {
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false);
-                            TestResult fclResult = runTCLTest(6, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
+                            TestResult tclResult = runTCLTest(6, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
                             results.Add(flResult);
-                            results.Add(fclResult);
+                            results.Add(tclResult);
 
-                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = fclResult.Value - flResult.Value, Decimals = 2 });
+                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tclResult.Value - flResult.Value, Decimals = 2 });
                         }
                         break;
                     // Sample 2 runs free chlorine only, so no combined value is produced.

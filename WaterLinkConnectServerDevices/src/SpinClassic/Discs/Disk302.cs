@@ -42,22 +42,22 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.020295, 4.055, 0.36527, 0.34468 }, false);
                             // Total chlorine is read from position 7 on this disc and needs the
                             // free chlorine value first.
-                            TestResult fclResult = runTCLTest(7, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
+                            TestResult tclResult = runTCLTest(7, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
                             results.Add(flResult);
-                            results.Add(fclResult);
+                            results.Add(tclResult);
 
                             // Combined chlorine is total minus free and may come out negative.
-                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = fclResult.Value - flResult.Value, Decimals = 2 });
+                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tclResult.Value - flResult.Value, Decimals = 2 });
                         }
                         break;
                     case 1:
                         {
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.020295, 4.055, 0.36527, 0.34468 }, false);
-                            TestResult fclResult = runTCLTest(7, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
+                            TestResult tclResult = runTCLTest(7, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
                             results.Add(flResult);
-                            results.Add(fclResult);
+                            results.Add(tclResult);
 
-                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = fclResult.Value - flResult.Value, Decimals = 2 });
+                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tclResult.Value - flResult.Value, Decimals = 2 });
                         }
                         break;
                     case 2:

@@ -28,23 +28,23 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                             // Free chlorine uses a three-term curve here, unlike the four-term
                             // curves of samples 0 and 1 on the other discs.
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.031197, 4.1519, 1.5095 }, false);
-                            TestResult fclResult = runTCLTest(7, 11, new double[] { -0.1969, 5.0017, -0.6324, 0.3939 }, flResult.Value, true);
+                            TestResult tclResult = runTCLTest(7, 11, new double[] { -0.1969, 5.0017, -0.6324, 0.3939 }, flResult.Value, true);
                             results.Add(flResult);
-                            results.Add(fclResult);
+                            results.Add(tclResult);
 
                             // Combined chlorine is total minus free, for example 3.00 - 2.20 =
                             // 0.80 ppm.
-                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = fclResult.Value - flResult.Value, Decimals = 2 });
+                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tclResult.Value - flResult.Value, Decimals = 2 });
                         }
                         break;
                     case 1:
                         {
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.031197, 4.1519, 1.5095 }, false);
-                            TestResult fclResult = runTCLTest(7, 11, new double[] { -0.1969, 5.0017, -0.6324, 0.3939 }, flResult.Value, true);
+                            TestResult tclResult = runTCLTest(7, 11, new double[] { -0.1969, 5.0017, -0.6324, 0.3939 }, flResult.Value, true);
                             results.Add(flResult);
-                            results.Add(fclResult);
+                            results.Add(tclResult);
 
-                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = fclResult.Value - flResult.Value, Decimals = 2 });
+                            results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tclResult.Value - flResult.Value, Decimals = 2 });
                         }
                         break;
                     case 2:
