@@ -46,7 +46,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 RawCounts = Meter.run_scan();
                 // Computed first because hardness takes its value; it is added to results after
                 // hardness.
-                TestResult test = runBORTest(9, 11, new double[] { 193.7777958738, -654.5586997556, 847.4521906134, -410.9225996854 });
+                TestResult testBOR = runBORTest(9, 11, new double[] { 193.7777958738, -654.5586997556, 847.4521906134, -410.9225996854 });
 
                 // Hardness curves keyed 0 to 80 in steps of 20; runHARDTest receives these with
                 // the borate value, and keys must stay unique.
@@ -62,10 +62,10 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 A = new double[] { 0, 1450.7, -1087.9, 862.6 };
 
                 // The borate value is passed in where non-BIO discs pass zero.
-                results.Add(runHARDTest(4, 11, cals, 5, A, test.Value));
+                results.Add(runHARDTest(4, 11, cals, 5, A, testBOR.Value));
                 results.Add(runFETest(8, 11, new double[] { -0.02386, 2.481, 0.19 }));
                 results.Add(runCUTest(3, 11, new double[] { 0, 8.633, -0.4238 }));
-                results.Add(test);
+                results.Add(testBOR);
                 results.Add(runSHOCKTest(7, 11, new double[] { 0, 100.9217784330 }));
                 // Stops the disc after the final scan.
                 Meter.set_spin_speed(0);

@@ -43,7 +43,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
             {
                 RawCounts = Meter.run_scan();
                 // Needed before hardness, which takes its value; reported after hardness.
-                TestResult test = runBORBeadTest(9, 11, new double[] { -10.994, 32.138, 6.3945 });
+                TestResult testBOR = runBORBeadTest(9, 11, new double[] { -10.994, 32.138, 6.3945 });
 
                 // Five hardness curves keyed 0, 20, 40, 60 and 80, passed to runHARDTest together
                 // with the borate value.
@@ -59,10 +59,10 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 A = new double[] { 0, 1450.7, -1087.9, 862.6 };
 
                 // The borate result's value is passed in as the last argument.
-                results.Add(runHARDTest(4, 11, cals, 5, A, test.Value));
+                results.Add(runHARDTest(4, 11, cals, 5, A, testBOR.Value));
                 results.Add(runFETest(8, 11, new double[] { -0.02386, 2.481, 0.19 }));
                 results.Add(runCUTest(3, 11, new double[] { 0, 8.633, -0.4238 }));
-                results.Add(test);
+                results.Add(testBOR);
                 results.Add(runSHOCKTest(7, 11, new double[] { 0, 100.9217784330 }));
                 // Stops the disc after the final scan.
                 Meter.set_spin_speed(0);
