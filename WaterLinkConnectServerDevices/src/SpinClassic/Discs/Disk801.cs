@@ -123,7 +123,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				results.Add(new TestResult
 				{
 					Name = "Ca Hardness",
-					Decimals = (int)0,
+					Decimals = 0,
 					FactorCode = TestFactorCode.FAC_HARDNESS_CALC,
 					State = "=",
 					Units = "ppm",
