@@ -39,11 +39,11 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 
             // The sample and blank counts at 635 go through the base class abs before the
             // polynomial is applied.
-            double denominator = abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]);
+            double absorbance = abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]);
 
             // The polynomial output is divided by 1000 to get ppm. With constants {-321.1, 6345.6}
             // and an input of 0.1, it gives 313.46, so the result is about 0.31 ppm.
-            result.Value = Convert.ToDecimal(polly(constants, denominator))/(decimal)1000.0;
+            result.Value = Convert.ToDecimal(polly(constants, absorbance))/(decimal)1000.0;
 
             // A negative fit is clamped to 0 and reported as in range, so a blank-like well never
             // shows a negative reading.
@@ -74,9 +74,9 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 State = "#",
             };
 
-            double denominator = abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]);
+            double absorbance = abs(RawCounts[635][sampleWell], RawCounts[635][blankWell]);
 
-            var y = polly(constants, denominator);
+            var y = polly(constants, absorbance);
 
             // Readings from 20 up to 45 get a stepped upward correction, larger the lower the
             // band. For example, 22 becomes 32 and 42 becomes 44. Readings below 20 or at 45 and
@@ -118,15 +118,15 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
             };
 
             // The primary pH reading uses the 568 counts of prSample against the blank.
-            double denominator = abs(RawCounts[568][prSample], RawCounts[568][blankWell]);
+            double absorbance = abs(RawCounts[568][prSample], RawCounts[568][blankWell]);
             // The alk value chooses the curve. At 55 or below, the 40 and 120 curves are averaged.
             // Above 55 up to 100, the 80 and 120 curves are averaged. Above 100 up to 160, the 120
             // curve is used alone. Above 160, the 200 and 120 curves are averaged. prConstants
             // must hold keys 40, 80, 120 and 200, or the lookup throws.
-            double pr = alk <= (decimal)55 ? (polly(prConstants[40], denominator) + polly(prConstants[120], denominator)) / 2.0 :
-                        alk > (decimal)55 && alk <= (decimal)100 ? (polly(prConstants[80], denominator) + polly(prConstants[120], denominator)) / 2.0 :
-                        alk > (decimal)100 && alk <= (decimal)160 ? polly(prConstants[120], denominator) :
-                                                                    (polly(prConstants[200], denominator) + polly(prConstants[120], denominator)) / 2.0;
+            double pr = alk <= (decimal)55 ? (polly(prConstants[40], absorbance) + polly(prConstants[120], absorbance)) / 2.0 :
+                        alk > (decimal)55 && alk <= (decimal)100 ? (polly(prConstants[80], absorbance) + polly(prConstants[120], absorbance)) / 2.0 :
+                        alk > (decimal)100 && alk <= (decimal)160 ? polly(prConstants[120], absorbance) :
+                                                                    (polly(prConstants[200], absorbance) + polly(prConstants[120], absorbance)) / 2.0;
 
              // The low-range fit takes the log of the 568 to 428 ratio for lrSample. The ratio
              // must be positive for Math.Log to give a finite value.
