@@ -123,9 +123,9 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
             // Above 55 up to 100, the 80 and 120 curves are averaged. Above 100 up to 160, the 120
             // curve is used alone. Above 160, the 200 and 120 curves are averaged. prConstants
             // must hold keys 40, 80, 120 and 200, or the lookup throws.
-            double pr = alk <= (decimal)55 ? (polly(prConstants[40], absorbance) + polly(prConstants[120], absorbance)) / 2.0 :
-                        alk > (decimal)55 && alk <= (decimal)100 ? (polly(prConstants[80], absorbance) + polly(prConstants[120], absorbance)) / 2.0 :
-                        alk > (decimal)100 && alk <= (decimal)160 ? polly(prConstants[120], absorbance) :
+            double pr = alk <= 55 ? (polly(prConstants[40], absorbance) + polly(prConstants[120], absorbance)) / 2.0 :
+                        alk > 55 && alk <= 100 ? (polly(prConstants[80], absorbance) + polly(prConstants[120], absorbance)) / 2.0 :
+                        alk > 100 && alk <= 160 ? polly(prConstants[120], absorbance) :
                                                                     (polly(prConstants[200], absorbance) + polly(prConstants[120], absorbance)) / 2.0;
 
              // The low-range fit takes the log of the 568 to 428 ratio for lrSample. The ratio
@@ -167,7 +167,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 result.Value = 0;
                 result.State = "=";
             }
-            else if ((decimal)40 < result.Value)
+            else if (40 < result.Value)
             {
                 result.State = "+";
             }
@@ -195,7 +195,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 result.Value = 0;
                 result.State = "=";
             }
-            else if ((decimal)5 < result.Value)
+            else if (5 < result.Value)
             {
                 result.State = "+";
             }
@@ -223,7 +223,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 result.Value = 0;
                 result.State = "=";
             }
-            else if ((decimal)3 < result.Value)
+            else if (3 < result.Value)
             {
                 result.State = "+";
             }
@@ -251,7 +251,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                 result.Value = 0;
                 result.State = "=";
             }
-            else if ((decimal)450 < result.Value)
+            else if (450 < result.Value)
             {
                 result.State = "+";
             }
