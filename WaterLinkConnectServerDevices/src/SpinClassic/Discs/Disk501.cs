@@ -84,27 +84,27 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc0.Value - fc0.Value, State = "=", Units = "ppm" });
 								break;
 							case 1:
-								var fc2 = runFCLTest(
+								var fc1 = runFCLTest(
 									(i * 4 + 2), (i * 4 + 4),
 									new[]
 									{ 0.0078638D, 3.7568D, 0.67645D, 0.40245D },
 									false, 0);
-								var tc2 = runTCLTest((i * 4 + 3), (i * 4 + 4),
+								var tc1 = runTCLTest((i * 4 + 3), (i * 4 + 4),
 									new[]
 									{ -0.11627D, 3.8137D, 0.19298D, 0.32262D },
-									fc2.Value,
+									fc1.Value,
 									true, 0);
-								results.Add(fc2);
-								results.Add(tc2);
-								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc2.Value - fc2.Value, State = "=", Units = "ppm" });
+								results.Add(fc1);
+								results.Add(tc1);
+								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc1.Value - fc1.Value, State = "=", Units = "ppm" });
 								break;
 							case 2:
-								var fc1 = runFCLTest(
+								var fc2 = runFCLTest(
 									(i * 4 + 2), (i * 4 + 4),
 									new[]
 									{ 0.037128D, 14.159D, -1.0963D, 0.55932D },
 									true, 0);
-								results.Add(fc1);
+								results.Add(fc2);
 								break;
 						}
 						results.Add(runpHTest((i * 4 + 1), (i * 4 + 4), new[] { 6.23477D, 3.23593D, -1.78586D, 0.46703D }));

@@ -82,28 +82,28 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc0.Value - fc0.Value, State = "=", Units = "ppm" });
 								break;
 							case 1:
-								var fc2 = runFCLTest(
+								var fc1 = runFCLTest(
 									(i * 4 + 2), (i * 4 + 4),
 									new[]
 									{ 0D, 3.8459D, 1.5838D, 0.40245D },
 									false, 0);
 
-								var tc2 = runTCLTest((i * 4 + 3), (i * 4 + 4),
+								var tc1 = runTCLTest((i * 4 + 3), (i * 4 + 4),
 									new[]
 									{ -0.17471D, 3.7939D, 1.0887D, 0.32262D },
-									fc2.Value,
+									fc1.Value,
 									true, 0);
-								results.Add(fc2);
-								results.Add(tc2);
-								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc2.Value - fc2.Value, State = "=", Units = "ppm" });
+								results.Add(fc1);
+								results.Add(tc1);
+								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc1.Value - fc1.Value, State = "=", Units = "ppm" });
 								break;
 							case 2:
-								var fc1 = runFCLTest(
+								var fc2 = runFCLTest(
 									(i * 4 + 2), (i * 4 + 4),
 									new[]
 									{ 0.087541D, 14.279D, -2.2989D, 1.183D },
 									true, 0);
-								results.Add(fc1);
+								results.Add(fc2);
 								break;
 						}
 

@@ -44,11 +44,11 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 						break;
 					case 1:
 						{
-							var fc2 = runFCLTest(2, 11, new[] { -0.031197D, 4.1519D, 1.5095D }, false, 0);
-							var tc2 = runTCLTest(4, 11, new[] { -.1969D, 5.0017D, -0.6324D, 0.3939D }, fc2.Value, true, 0);
-							results.Add(fc2);
-							results.Add(tc2);
-							results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tc2.Value - fc2.Value, Decimals = 2 });
+							var fc1 = runFCLTest(2, 11, new[] { -0.031197D, 4.1519D, 1.5095D }, false, 0);
+							var tc1 = runTCLTest(4, 11, new[] { -.1969D, 5.0017D, -0.6324D, 0.3939D }, fc1.Value, true, 0);
+							results.Add(fc1);
+							results.Add(tc1);
+							results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Units = "ppm", State = "=", Value = tc1.Value - fc1.Value, Decimals = 2 });
 							break;
 						}
 					case 2:

@@ -45,17 +45,17 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				switch (CurrentSample)
 				{
 					case 0:
-						var fc1 = runFCLTest(2, 11, new[] { -0.05311D, 4.25893D, 0.20859D, 0.36556D }, false, 0);
-						results.Add(fc1);
-
-						results.Add(runTCLTest(6, 11, new[] { -0.03803D, 4.0811D, 0.0889D, 0.19548D }, fc1.Value, true, 0));
-
-						break;
-					case 1:
 						var fc0 = runFCLTest(2, 11, new[] { -0.05311D, 4.25893D, 0.20859D, 0.36556D }, false, 0);
 						results.Add(fc0);
 
 						results.Add(runTCLTest(6, 11, new[] { -0.03803D, 4.0811D, 0.0889D, 0.19548D }, fc0.Value, true, 0));
+
+						break;
+					case 1:
+						var fc1 = runFCLTest(2, 11, new[] { -0.05311D, 4.25893D, 0.20859D, 0.36556D }, false, 0);
+						results.Add(fc1);
+
+						results.Add(runTCLTest(6, 11, new[] { -0.03803D, 4.0811D, 0.0889D, 0.19548D }, fc1.Value, true, 0));
 
 						break;
 					case 2:
