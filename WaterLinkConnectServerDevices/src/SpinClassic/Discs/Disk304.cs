@@ -51,8 +51,6 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                         results.Add(runFCLTest(2, 11, new double[] { 0.037128, 14.159, -1.0963, 0.55932 }, true));
                         break;
                 }
-                var x = new TestResult();
-                var y = new TestResult();
                 Dictionary<int, double[]> pHAvgFix = new Dictionary<int, double[]>(4);
                 pHAvgFix.Add(40, new double[] { 6.22949, 4.83038, -4.0049, 1.34407 });
                 pHAvgFix.Add(80, new double[] { 6.28081, 2.9239, -1.15137, 0.19121 });
