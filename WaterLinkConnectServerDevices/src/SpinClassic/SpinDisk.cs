@@ -72,17 +72,17 @@ namespace WaterLinkConnectServer.Devices.SpinClassic
             // A count of zero or less is replaced with 0.1 so the ratio never divides by zero or
             // takes the log of zero. For example, sample 0 against blank 1000 gives 0.1/1000 =
             // 1e-4, which is an absorbance of 4.
-            double absorb = (sample > 0 ? Convert.ToDouble(sample) : 0.1) / (blank > 0 ? Convert.ToDouble(blank) : 0.1);
+            double transmittance = (sample > 0 ? Convert.ToDouble(sample) : 0.1) / (blank > 0 ? Convert.ToDouble(blank) : 0.1);
 
             // Both operands are at least 0.1 at this point, so this guard only matters if that
             // substitution is ever changed.
-            if (absorb <= 0)
-                absorb = .00000000001;
+            if (transmittance <= 0)
+                transmittance = .00000000001;
 
             // Absorbance is -log10(sample/blank). A sample of 500 against a blank of 1000 gives
             // about 0.301. A sample brighter than the blank gives a negative absorbance, and
             // nothing here clamps it.
-            return -Math.Log10(absorb);
+            return -Math.Log10(transmittance);
 
         }
 
