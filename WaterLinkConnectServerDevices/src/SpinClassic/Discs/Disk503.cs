@@ -33,7 +33,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// Channel layout per wedge: 4i+1 pH, 4i+2 free, 4i+3 total, 4i+4 passed beside
 					// each reading.
-					wedges[i].A428A548 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
+					wedges[i].A428A568 = abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]);
 
 					wedges[i].A635 = abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]);
 				}
@@ -54,7 +54,7 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 				{
 					// The wedge reports only if its 428+568 sum crossed 0.9 upward, or 635 dropped
 					// below 0.15 with a baseline sum already above 0.9.
-					if (wedges[i].A428A548 < 0.9 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .9 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A548 > 0.9)
+					if (wedges[i].A428A568 < 0.9 && abs(RawCounts[428][i * 4 + 1], RawCounts[428][i * 4 + 4]) + abs(RawCounts[568][i * 4 + 1], RawCounts[568][i * 4 + 4]) > .9 || wedges[i].A635 > 0.15 && abs(RawCounts[635][i * 4 + 1], RawCounts[635][i * 4 + 4]) < 0.15 && wedges[i].A428A568 > 0.9)
 					{
 						var tr = new TestResult();
 
@@ -82,28 +82,28 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
 								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc0.Value - fc0.Value, State = "=", Units = "ppm" });
 								break;
 							case 1:
-								var fc2 = runFCLTest(
+								var fc1 = runFCLTest(
 									(i * 4 + 2), (i * 4 + 4),
 									new[]
 									{ 0D, 3.8459D, 1.5838D, 0.40245D },
 									false, 0);
 
-								var tc2 = runTCLTest((i * 4 + 3), (i * 4 + 4),
+								var tc1 = runTCLTest((i * 4 + 3), (i * 4 + 4),
 									new[]
 									{ -0.17471D, 3.7939D, 1.0887D, 0.32262D },
-									fc2.Value,
+									fc1.Value,
 									true, 0);
-								results.Add(fc2);
-								results.Add(tc2);
-								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc2.Value - fc2.Value, State = "=", Units = "ppm" });
+								results.Add(fc1);
+								results.Add(tc1);
+								results.Add(new TestResult { Name = "Combined Cl", FactorCode = TestFactorCode.CHLORINE, Decimals = 2, Value = tc1.Value - fc1.Value, State = "=", Units = "ppm" });
 								break;
 							case 2:
-								var fc1 = runFCLTest(
+								var fc2 = runFCLTest(
 									(i * 4 + 2), (i * 4 + 4),
 									new[]
 									{ 0.087541D, 14.279D, -2.2989D, 1.183D },
 									true, 0);
-								results.Add(fc1);
+								results.Add(fc2);
 								break;
 						}
 
