@@ -1,8 +1,8 @@
 namespace AllaTec.UniversalTestFactorCodes
 {
     /// <summary>
-    /// Factor code of a test result. The discs cast 4 for combined chlorine, which the other
-    /// discs name CHLORINE or Chlorine.
+    /// Factor code of a test result. The discs give combined chlorine CHLORINE, which some of
+    /// them name Chlorine.
     /// </summary>
     public enum TestFactorCode
     {
