@@ -39,8 +39,6 @@ namespace WaterLinkConnectServer.Devices.SpinClassic.Discs
                     case 0:
                         {
                             TestResult flResult = runFCLTest(2, 11, new double[] { -0.05311, 4.25893, 0.20859, 0.36556 }, false);
-                            // The total chlorine result is held in tclResult and free chlorine in
-                            // flResult. The derived value below depends on that.
                             TestResult tclResult = runTCLTest(6, 11, new double[] { -0.14978, 4.2288, -0.1445, 0.31963 }, flResult.Value, true);
                             results.Add(flResult);
                             results.Add(tclResult);
